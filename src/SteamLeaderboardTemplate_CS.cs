@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SteamLeaderboardTemplate_CS : MonoBehaviour
+{
+    [SerializeField]
+    private Text _rank;
+    [SerializeField]
+    private Image _image;
+    [SerializeField]
+    private Text _name;
+    [SerializeField]
+    private Text _score;
+
+    /// <summary>
+    /// The picture's sprite rect is used as the cut from the avatar texture, so the avatar must be
+    /// at least that size.
+    /// </summary>
+    public void SetRow(int rank, Texture2D texture, string name, int score)
+    {
+        _rank.text = rank.ToString();
+        _name.text = name;
+        _score.text = score.ToString();
+        if (texture != null)
+        {
+            _image.overrideSprite = Sprite.Create(texture, _image.sprite.rect, Vector2.one / 2f);
+            // The rows turn the picture by 180 degrees when a texture is set; a row with no
+            // texture keeps its own orientation.
+            _image.transform.Rotate(0, 0, 180);
+       }
+    }
+}
