@@ -62,9 +62,7 @@ public class Add2ManaButton_CS : MonoBehaviour
         {
             
         }
-        // Turns the button back on without checking the cap again, until the next mana or ad
-        // event.
-        _button.interactable = true;
+        CheckButton(UnityAds_CS.Instance.isReady());
         GUI_Manager_CS.Instance.UnblockScreen();
     }
 

@@ -56,9 +56,7 @@ public class BigEnemy_CS : Enemy_1_CS
             
 		_startLife = _life;
 
-		// Indexes bosses by ActualLevel, so the bosses array needs more entries than the highest
-		// level.
-		score = GameController_CS.Instance.Data.bosses [InGameLevelController_CS.Instance.ActualLevel].score/4;
+		score = GameController_CS.Instance.Data.bosses [InGameLevelController_CS.Instance.ActualLevel - 1].score/4;
 		
 		Vector2 cameraBorders = _camera.ViewportToWorldPoint (new Vector2 (.9f, .1f));
 		minPosY = cameraBorders.y;
@@ -86,7 +84,7 @@ public class BigEnemy_CS : Enemy_1_CS
 
 	public override int GetScore ()
 	{
-		return GameController_CS.Instance.Data.bosses [InGameLevelController_CS.Instance.ActualLevel].score/4;
+		return GameController_CS.Instance.Data.bosses [InGameLevelController_CS.Instance.ActualLevel - 1].score/4;
 	}
 
 	private void PlaySFXEffects()

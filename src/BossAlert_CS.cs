@@ -19,6 +19,7 @@ public class BossAlert_CS : MonoBehaviour {
     }
 
     public void Show() {
+        _delta = 0f;
         this.enabled = true;
         canvasGroup.DOKill();
         canvasGroup.DOFade(1f, 1f);
@@ -30,9 +31,6 @@ public class BossAlert_CS : MonoBehaviour {
         canvasGroup.DOFade(0f, 0.5f);
     }
 
-    /// <summary>
-    /// This is never reset, so after the first display Update calls Stop on its very first frame.
-    /// </summary>
     float _delta;
 
     void Update() {

@@ -14,7 +14,7 @@ public class BossController_BossRush_CS : BossController_CS {
         _isInitialized = true;
 
         GameObject endLevelCoinsObj = GameObject.Find("EndLevelCoins");
-        if (endLevelCoins != null) {
+        if (endLevelCoinsObj == null) {
             Debug.LogError("EndLevelCoins non trovato");
         } else {
             endLevelCoins = endLevelCoinsObj.GetComponent<EndLevelCoins_CS>();

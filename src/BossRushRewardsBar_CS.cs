@@ -149,6 +149,7 @@ public class BossRushRewardsBar_CS : FillBar_CS
         {
             MyPlayerPrefs_CS.SetFloat("RewardBarFill", 0f);
             _bar.fillAmount = 0;
+            _currentStep = 1;
             foreach (Image im in _glows)
                 im.enabled = false;
         }

@@ -1,4 +1,4 @@
-using FlatBuffers;
+using Google.FlatBuffers;
 using System;
 using System.IO;
 using UnityEngine;
@@ -163,7 +163,7 @@ public class CompanionsManager_CS : MonoBehaviour
         HeroesData_FB.FinishHeroesData_FBBuffer(builder, endPlayer);
 
         // The finished data sits at the end of the builder buffer, from Position onward.
-        using (var ms = new MemoryStream(builder.DataBuffer.Data, builder.DataBuffer.Position, builder.Offset))
+        using (var ms = new MemoryStream(builder.DataBuffer.ToFullArray(), builder.DataBuffer.Position, builder.Offset))
             MyPlayerPrefs_CS.SetString(FILE_NAME, Convert.ToBase64String(ms.ToArray()));
     }
 

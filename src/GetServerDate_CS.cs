@@ -12,6 +12,8 @@ using UnityEngine;
 public class GetServerDate_CS : MonoBehaviour {
     private const int CHECK_FOR_SECONDS = 5;
 
+    [SerializeField] private string _serverAddress = "http://cloud.timeserver.example";
+
     public Action<bool> OnCheckConnection;
 
     public delegate void OnConnected();
@@ -136,7 +138,7 @@ public class GetServerDate_CS : MonoBehaviour {
         float waitTime = 0f;
 
         string tx = string.Empty;
-        WWW www = new WWW("http://cloud.timeserver.example/product/generic/timestamp.php");
+        WWW www = new WWW(_serverAddress + "/product/generic/timestamp.php");
         while (tx == string.Empty && waitTime < CHECK_FOR_SECONDS)
         {
             // Frames longer than 0.2 s are not counted, so one long stall can't use up the whole
@@ -197,7 +199,7 @@ public class GetServerDate_CS : MonoBehaviour {
         string text = string.Empty;
         while (text == string.Empty)
         {
-            WWW www = new WWW("http://cloud.timeserver.example/product/generic/timestamp.php");
+            WWW www = new WWW(_serverAddress + "/product/generic/timestamp.php");
             yield return www;
             if (www.text == string.Empty)
                 yield return new WaitForSecondsRealtime(5f);

@@ -13,6 +13,8 @@ public class GoogleAnalytics : MonoBehaviour
     private string screenRes;
     private string clientID;
 
+    [SerializeField] private string _collectAddress = "http://www.google-analytics.com";
+
     private string androidCode = "YOUR_ANDROID_TRACKING_ID";
     private string iosCode = "YOUR_IOS_TRACKING_ID";
     private string steamWindowsCode = "YOUR_STEAM_WINDOWS_TRACKING_ID";
@@ -64,7 +66,7 @@ public class GoogleAnalytics : MonoBehaviour
         string googleCode = "";
         googleCode = steamWindowsCode;
 
-        url = "http://www.google-analytics.com/collect?v=1&ul=en-us&t=appview&sr=" + WWW.EscapeURL(screenRes) + "&an=" + WWW.EscapeURL(appName) + "&a=448166238&tid=" + WWW.EscapeURL(googleCode) + "&aid=" + WWW.EscapeURL(bundleID) + "&cid=" + WWW.EscapeURL(clientID) + "&_u=.sB&av=" + WWW.EscapeURL(appVersion) + "&_v=ma1b3&cd=" + WWW.EscapeURL(title) + "&qt=2500&z=185";
+        url = _collectAddress + "/collect?v=1&ul=en-us&t=appview&sr=" + WWW.EscapeURL(screenRes) + "&an=" + WWW.EscapeURL(appName) + "&a=448166238&tid=" + WWW.EscapeURL(googleCode) + "&aid=" + WWW.EscapeURL(bundleID) + "&cid=" + WWW.EscapeURL(clientID) + "&_u=.sB&av=" + WWW.EscapeURL(appVersion) + "&_v=ma1b3&cd=" + WWW.EscapeURL(title) + "&qt=2500&z=185";
 
         // Fire and forget: the response is never read or checked.
         WWW www = new WWW(url);

@@ -49,7 +49,7 @@ public class GriffonIndicatorGlow_CS : MonoBehaviour
         if (!_isGlowing)
         {
             _glow.color = new Color(1, 1, 1, 0);
-            _glow.transform.localPosition = Vector3.one;
+            _glow.transform.localScale = Vector3.one;
             _glow.DOFade(1f, .1f).SetLoops(2, LoopType.Yoyo);
         }
     }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using System;
 using System.IO;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 /// <summary>
 /// Loads hero definitions from JSON, merges in the saved progress, and saves progress as a base64
@@ -203,7 +203,7 @@ public class HeroesManager_CS : MonoBehaviour
 
         // The finished buffer sits at the end of the byte array, from Position for Offset bytes,
         // so only that part is encoded.
-        using (MemoryStream ms = new MemoryStream(builder.DataBuffer.Data, builder.DataBuffer.Position, builder.Offset))
+        using (MemoryStream ms = new MemoryStream(builder.DataBuffer.ToFullArray(), builder.DataBuffer.Position, builder.Offset))
         {
             MyPlayerPrefs_CS.SetString(FILE_NAME, Convert.ToBase64String(ms.ToArray()));
         }

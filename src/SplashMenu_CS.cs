@@ -111,6 +111,17 @@ public class SplashMenu_CS : MonoBehaviour
         
     }
 
+    public void HideSplash()
+    {
+        // Mirrors ShowSplash: the glows dim and the menu fades out, then stops taking input.
+        DOTween.To(() => _playGLow.GlowBrightness, v => _playGLow.GlowBrightness = v, 0, 0.5f);
+        DOTween.To(() => _optionsGlow.GlowBrightness, v => _optionsGlow.GlowBrightness = v, 0, 0.5f);
+        DOTween.To(() => _exitGlow.GlowBrightness, v => _exitGlow.GlowBrightness = v, 0, 0.5f);
+
+        _canvas.DOKill();
+        _canvas.DOFade(0, 0.5f).OnComplete(() => _canvas.DeactivateCanvas());
+    }
+
     #endregion
 
     #region PublicMethods

@@ -1,0 +1,6 @@
+public enum CompanionPosition
+{
+    None,
+    Left,
+    Right
+}

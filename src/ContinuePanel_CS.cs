@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Game-over offer shown over the end panel when the player dies in a level: continue from where the
+/// player fell, or close it and keep the end panel.
+/// </summary>
+public class ContinuePanel_CS : MonoBehaviour
+{
+    [SerializeField] private CanvasGroup _panelEnd;
+    private CanvasGroup _canvasGroup;
+
+    void Awake()
+    {
+        _canvasGroup = GetComponent<CanvasGroup>();
+        _canvasGroup.DeactivateCanvas();
+    }
+
+    void Start()
+    {
+        GameController_CS.Instance.OnDeath += Show;
+    }
+
+    void Show()
+    {
+        _canvasGroup.ActivateCanvas();
+    }
+
+    public void Continue()
+    {
+        _canvasGroup.DeactivateCanvas();
+        _panelEnd.DeactivateCanvas();
+        GameController_CS.Instance.SetPlay();
+        InGameLevelController_CS.Instance.ContinueGame();
+    }
+
+    public void Close()
+    {
+        _canvasGroup.DeactivateCanvas();
+    }
+
+    void OnDestroy()
+    {
+        GameController_CS.Instance.OnDeath -= Show;
+    }
+}

@@ -1,0 +1,3 @@
+public class FB_ReceivedKeyRow_CS : FB_GiftRow_CS
+{
+}

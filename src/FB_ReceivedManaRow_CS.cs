@@ -1,0 +1,3 @@
+public class FB_ReceivedManaRow_CS : FB_GiftRow_CS
+{
+}

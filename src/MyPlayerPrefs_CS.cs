@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's single entry point to saved preferences, over PlayerPrefs.
+/// </summary>
+public static class MyPlayerPrefs_CS
+{
+    public static int GetInt(string key) { return PlayerPrefs.GetInt(key); }
+    public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
+    public static float GetFloat(string key) { return PlayerPrefs.GetFloat(key); }
+    public static void SetFloat(string key, float value) { PlayerPrefs.SetFloat(key, value); }
+    public static string GetString(string key) { return PlayerPrefs.GetString(key); }
+    public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+    public static bool HasKey(string key) { return PlayerPrefs.HasKey(key); }
+    public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(key); }
+    public static void DeleteAll() { PlayerPrefs.DeleteAll(); }
+    public static void Save() { PlayerPrefs.Save(); }
+}

@@ -1,0 +1,7 @@
+public enum PowerupTypes
+{
+    PowerUpBullet,
+    Magnet,
+    BulletDouble,
+    Shield
+}

@@ -1,0 +1,7 @@
+public enum SceneName
+{
+    Map,
+    Levels,
+    BossRush,
+    Endless
+}
