@@ -134,7 +134,7 @@ public class BigEnemy_CS : Enemy_1_CS
 		});
 	}
 
-	private IEnumerator Attack(int delay)
+	private IEnumerator Attack(float delay)
 	{
 		yield return new WaitForSeconds (delay);
 		_smokeParticles.Play ();

@@ -20,7 +20,6 @@ public class EndlessPanel_InGame_CS : MonoBehaviour
     {
         _score.text = GameController_CS.Instance.EndlessLast.ToString();
         _best.text = "BEST " + GameController_CS.Instance.EndlessBest;
-        Time.timeScale = 1;
         _canvasGroup.ActivateCanvas();
     }
 

@@ -17,7 +17,7 @@ public class EnemyBullet_CS : MonoBehaviour
     void OnTriggerEnter2D(Collider2D other)
     {
         int layer = other.gameObject.layer;
-        if (layer == LayerMask.NameToLayer("Floor") || layer == LayerMask.NameToLayer("Player") || layer == LayerMask.NameToLayer("Shield") || layer == LayerMask.NameToLayer("Griffon"))
+        if (layer == LayerMask.NameToLayer("Floor") || layer == LayerMask.NameToLayer("Player") || layer == LayerMask.NameToLayer("Shield"))
             Destroy(gameObject);
     }
 }

@@ -33,12 +33,12 @@ namespace Rewired
 
         static ReInput() { Engine.OnReset += () => { _pressed.Clear(); _axes.Clear(); }; }
 
-        // Host/test extras: the action's button is down during the next frame only; an axis keeps its value until set again.
+        // Host/test extras: the action's button is down (an axis at 1) during the next frame only; a set axis keeps its value.
         public static void Press(string action) => _pressed[action] = Time.frameCount + 1;
         public static void SetAxis(string action, float value) => _axes[action] = value;
 
         internal static int PressedFrame(string action) => _pressed.TryGetValue(action, out int f) ? f : int.MinValue;
-        internal static float Axis(string action) => _axes.TryGetValue(action, out float v) ? v : 0f;
+        internal static float Axis(string action) => PressedFrame(action) == Time.frameCount ? 1f : _axes.TryGetValue(action, out float v) ? v : 0f;
 
         public sealed class PlayerHelper
         {

@@ -33,6 +33,7 @@ namespace UnityEngine
             Time.Advance(seconds);
             foreach (var b in Behaviours.ToArray())
                 if (!b._started && Live(b)) { b._started = true; if (Call(b, "Start") is IEnumerator e) b.StartCoroutine(e); }
+            Physics2D.Step(Time.deltaTime);
             foreach (var b in Behaviours.ToArray()) if (b._started && Live(b)) Call(b, "Update");
             ResumeCoroutines(false);
             foreach (var i in Invokes.ToArray())
@@ -43,17 +44,22 @@ namespace UnityEngine
                 if (i.Repeat < 0) Invokes.Remove(i); else i.Due += Math.Max(i.Repeat, 1e-4f);
                 Send(i.Owner, i.Name, null);
             }
-            Physics2D.Step(Time.deltaTime);
             foreach (var b in Behaviours.ToArray()) if (b._started && Live(b)) Call(b, "LateUpdate");
             Raise(LateTick, Time.deltaTime, Time.unscaledDeltaTime);
             ResumeCoroutines(true);
+            DestroyDue();
+            SceneManager.ProcessPending();
+            DestroyDue();
+        }
+
+        static void DestroyDue()
+        {
             for (int pass = 0; pass < 4 && _destroys.Any(Due); pass++)
             {
                 var due = _destroys.Where(Due).ToArray();
                 _destroys.RemoveAll(Due);
                 foreach (var d in due) if (!d.obj._destroyed) DestroyNow(d.obj);
             }
-            SceneManager.ProcessPending();
         }
 
         public static void Reset()

@@ -117,7 +117,7 @@ namespace UnityEngine
             string[] builtin = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
             Array.Copy(builtin, _names, builtin.Length);
             string[] user = { "Bomb", "BombExplosion", "Bullet", "Coin", "Enemy", "EnemyBullet", "Floor", "Griffon", "Meteor", "Player",
-                "PowerupBullet", "PowerupDoubleBullets", "PowerupMagnet", "PowerupShield", "Roof" };
+                "PowerupBullet", "PowerupDoubleBullets", "PowerupMagnet", "PowerupShield", "Roof", "Shield" };
             Array.Copy(user, 0, _names, 8, user.Length);
         }
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(_names, layerName);

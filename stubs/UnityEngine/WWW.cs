@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             _task = Task.Run(async () =>
             {
                 try
@@ -28,7 +27,6 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; }
         readonly int _frame = Time.frameCount;
         public bool isDone { get { if (Time.frameCount == _frame) return false; try { _task.Wait(TimeSpan.FromSeconds(10)); } catch { } return _task.IsCompleted; } }
         public string error => isDone ? _error : null;

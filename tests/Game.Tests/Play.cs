@@ -60,6 +60,7 @@ namespace Game.Tests
 
         public static string Start(string data = null, bool online = true)
         {
+            UnityEngine.Random.InitState(1);
             Boot.Start(data ?? NewDataFolder(), Server(online));
             return Run("wait 1");
         }
