@@ -21,6 +21,7 @@ namespace Host
             SceneManager.RegisterScene("Endless", PlayScenes.BuildEndless);
             SceneManager.LoadScene("Map");
             Engine.RunFrame(1f / 60f);
+            Engine.RunFrame(1f / 60f);
         }
     }
 }

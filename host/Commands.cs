@@ -51,9 +51,17 @@ namespace Host
         static string Show()
         {
             var text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
-            foreach (Text t in Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled))
+            foreach (Text t in Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && Seen(t.transform)))
                 text.Append(t.name).Append(": ").Append(t.text).Append('\n');
             return text.ToString();
+        }
+
+        // A text under a faded-out CanvasGroup is not seen.
+        static bool Seen(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<CanvasGroup>() is CanvasGroup group && group.alpha <= 0) return false;
+            return true;
         }
     }
 }
