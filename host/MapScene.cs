@@ -84,6 +84,10 @@ namespace Host
             gc.chestManager = gcGo.AddComponent<ChestManager_CS>();
             gc.serverDate = gcGo.AddComponent<GetServerDate_CS>();
             Fields(gc.serverDate, "_serverAddress", Boot.ServerUrl);
+            GameObject texts = Ui("Canvas", gcGo);
+            texts.AddComponent<Canvas>();
+            Label("CoinsText", texts);
+            Label("scoreText", texts);
             yield return gcGo;
         }
 
@@ -278,8 +282,6 @@ namespace Host
             root.AddComponent<StartMenuControl_PC_CS>();
 
             GameObject topBar = Ui("TopBar", root);
-            Label("CoinsText", topBar);
-            Label("scoreText", topBar);
             Button back = Btn("BackButton", topBar);
             ToSplashMenuButton_CS toSplash = back.gameObject.AddComponent<ToSplashMenuButton_CS>();
             back.gameObject.AddComponent<SpriteImageGlow>();

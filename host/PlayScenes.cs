@@ -204,16 +204,12 @@ namespace Host
                 return Prefabs.Child("LevelController", Game).AddComponent<T>();
             }
 
-            // What every play scene shows: coins, pause, start panel, boss alert, griffon, messages, tutorial.
+            // What every play scene shows (coins and score are the GameController's own texts): pause, start panel, boss alert, griffon, messages, tutorial.
             public void Hud(bool levelScore)
             {
                 CanvasGroup coins = Group(Ui("Coins", Canvas), false);
-                Label("CoinsText", coins.transform, "0");
                 if (levelScore)
-                {
-                    Label("scoreText", Canvas, "score 0");
                     Label("BestScore", Canvas).gameObject.AddComponent<BestScore_CS>();
-                }
 
                 Image deathEffect = Img("DeathEffect", Canvas);
                 deathEffect.color = new Color(1, 1, 1, 0);
