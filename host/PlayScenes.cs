@@ -227,7 +227,7 @@ namespace Host
                 Wire.Set(PausePanel, "_content", content);
                 Wire.Set(PausePanel, "_hasBlackPanel", true);
                 Wire.Set(PausePanel, "_beepSound", new AudioClip());
-                Wire.Set(PausePanel, "_timer", Label("PauseTimer", pausePanel.transform));
+                Wire.Set(PausePanel, "_timer", Label("PauseTimer", Canvas));
                 Wire.Set(PausePanel, "_contentResize", (RectTransform)Ui("ContentResize", content).transform);
                 Wire.Set(PausePanel, "_resume", Btn("ResumeButton", content, "RESUME"));
                 Wire.Set(PausePanel, "_map", Btn("MapButton", content, "MAP"));

@@ -197,6 +197,8 @@ namespace Host
             Powerup_CS powerup = Physical(name, name, .3f).AddComponent<Powerup_CS>();
             powerup.type = type;
             powerup.body = powerup.GetComponent<Rigidbody2D>();
+            powerup.body.isKinematic = false;
+            powerup.body.gravityScale = .3f;
             powerup.explosion = PickupExplosion;
             return powerup;
         }

@@ -59,7 +59,6 @@ public class GoogleAnalytics : MonoBehaviour
     }
 
     public void LogScreen (string title) {
-        title = WWW.EscapeURL(title);
         string url = "";
 
         // Always uses the Steam Windows code, whatever the platform.

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static string persistentDataPath
         {
             get => _dataPath ??= Path.Combine(Path.GetTempPath(), "unity-player-data");
-            set => _dataPath = value;
+            set { _dataPath = value; PlayerPrefs.ResetCache(); }
         }
         public static bool isPlaying => true;
         public static string version => "1.0";

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: 2D physics (Rigidbody2D moved by velocity, box/circle trigger overlaps) and LayerMask.
+// Stands in for the Unity engine: 2D physics (Rigidbody2D moved by velocity and gravity, box/circle trigger overlaps) and LayerMask.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,6 +43,7 @@ namespace UnityEngine
                 if (!go._live) continue;
                 var rb = go.GetComponent<Rigidbody2D>();
                 if (rb == null) continue;
+                if (!rb.isKinematic) rb.velocity += new Vector2(0, -9.81f * rb.gravityScale * dt);
                 var t = go.transform;
                 if (rb.velocity.x != 0 || rb.velocity.y != 0) { var p = t.position; t.position = new Vector3(p.x + rb.velocity.x * dt, p.y + rb.velocity.y * dt, p.z); }
             }

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 13: the chest the boss leaves, taken in play and shown on the map.
+    public class ChestTests
+    {
+        [Fact]
+        public void TheChestLeftByTheBossIsTakenInPlayAndShownOnTheMap()
+        {
+            Play.ToLevel(Play.Save(), 1);
+            Play.Run("click PanelStartController_CS.StartGame");
+            Assert.True(Play.Until(() => Play.Find<PowerupChest_CS>() != null, 100, Play.Shield));
+            Assert.True(Play.Until(() => Play.Find<PowerupChest_CS>() == null, 20, () => Play.Steer(Play.Find<PowerupChest_CS>().transform.position)));
+            Play.Steer(Player_CS.Instance.transform.position);
+            Assert.Equal(1, MyPlayerPrefs_CS.GetInt("ChestParts1"));
+
+            Assert.True(Play.Until(() => Play.Alpha("PanelEnd") == 1, 20));
+            Play.Run("click PanelEndController_CS.ToMap", "wait 1", "click SplashMenu_CS.OnPlayButtonClick", "wait 1");
+            string shown = Play.Run("show");
+            Assert.Contains("scene Map\n", shown);
+            Assert.Contains("ChestParts: 1/4\n", shown);
+        }
+    }
+}

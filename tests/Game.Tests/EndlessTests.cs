@@ -1,0 +1,34 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Job 5: the endless run from the map.
+    public class EndlessTests
+    {
+        [Fact]
+        public void EndlessSpendsAManaAndAtDeathSavesBestAndLastAndShowsThemOnItsPanel()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("EndlessBest", 20);
+            Play.Start(data);
+            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowEndless", "wait 1",
+                "click EndlessButton_CS.OnButtonClick", "wait 1");
+            Assert.Contains("scene Endless\n", Play.Run("show"));
+            Assert.Contains("BestText: 20\n", Play.Run("show"));
+
+            Play.Run("click PanelStartController_CS.StartGame");
+            Assert.Equal(GameController_CS.START_MANA - 1, MyPlayerPrefs_CS.GetInt("Mana"));
+            Play.Until(() => false, 15, Play.Shield);
+            Assert.True(Play.Until(() => Play.Alpha("EndlessPanel") == 1, 90));
+
+            int last = MyPlayerPrefs_CS.GetInt("EndlessLast");
+            Assert.True(last > 20);
+            Assert.Equal(last, MyPlayerPrefs_CS.GetInt("EndlessBest"));
+            string shown = Play.Run("show");
+            Assert.Contains("EndlessScore: " + last + "\n", shown);
+            Assert.Contains("EndlessBest: BEST " + last + "\n", shown);
+            Assert.Contains("ScoreText: " + last + "\n", shown);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs 2, 3 and 4: a level played to its end panel, a death in it, and the pause.
+    public class LevelTests
+    {
+        static void StartLevel1()
+        {
+            Play.ToLevel(Play.Save(), 1);
+            Play.Run("click PanelStartController_CS.StartGame");
+        }
+
+        static bool EndPanel() => Play.Alpha("PanelEnd") == 1;
+
+        [Fact]
+        public void ALevelGoesThroughWavesMiniBossAndBossToTheEndPanelAndSavesTheBest()
+        {
+            StartLevel1();
+            float start = Time.time;
+            Assert.True(Play.Until(() => Play.Find<BigEnemy_CS>() != null, 40, Play.Shield));
+            Assert.InRange(Time.time - start, 25, 30);
+            Assert.True(Play.Until(() => Play.Find<BossController_CS>() != null, 40, Play.Shield));
+            Assert.InRange(Time.time - start, 60, 61);
+            Assert.True(Play.Until(EndPanel, 60, Play.Shield));
+
+            int score = MyPlayerPrefs_CS.GetInt("BestScore1"), coins = MyPlayerPrefs_CS.GetInt("coins");
+            Assert.True(score > 500 && coins > 0); // the boss gives 500: the rest came from enemies shot down
+            string shown = Play.Run("show");
+            Assert.Contains("PanelTitle: LEVEL 1\nCOMPLETED\n", shown);
+            Assert.Contains("Score: " + score + "\n", shown);
+            Assert.Contains("CoinsEarned: " + coins + "\n", shown);
+            Assert.Contains("Record: NEW RECORD\n", shown);
+            Assert.Contains("MapButtonText: NEXT\n", shown);
+            Assert.Equal(1, MyPlayerPrefs_CS.GetInt("LevelBeaten"));
+        }
+
+        [Fact]
+        public void DyingShowsGameOverWithContinueThenRestartOrBackToTheMap()
+        {
+            StartLevel1();
+            Assert.True(Play.Until(EndPanel, 90));
+            Assert.Contains("PanelTitle: GAME OVER\n", Play.Run("show"));
+            Assert.Equal(1, Play.Alpha("ContinuePanel"));
+
+            Play.Run("click ContinuePanel_CS.Continue", "wait 4.5");
+            Assert.Equal(0, Play.Alpha("PanelEnd"));
+            Assert.True(Player_CS.Instance.IsPlayerAlive && Player_CS.Instance.IsShieldActive);
+            Assert.True(GameController_CS.Instance.IsPlaying());
+
+            Assert.True(Play.Until(EndPanel, 90));
+            Play.Run("click ContinuePanel_CS.Close", "click PanelEndController_CS.Restart", "wait 1");
+            Assert.Contains("scene Levels\n", Play.Run("show"));
+            Assert.Equal(1, Play.Alpha("PanelStart"));
+            Assert.Equal(0, Play.Alpha("PanelEnd"));
+
+            Play.Run("click PanelStartController_CS.StartGame");
+            Assert.True(Play.Until(EndPanel, 90));
+            Play.Run("click PanelEndController_CS.ToMap", "wait 1");
+            Assert.Contains("scene Map\n", Play.Run("show"));
+        }
+
+        [Fact]
+        public void PauseStopsThePlayAndResumeCountsThreeTwoOneBeforeItGoesOn()
+        {
+            StartLevel1();
+            Play.Run("wait 2", "click PauseButton_CS.OnClick", "wait 1");
+            Assert.Equal(1, Play.Alpha("PausePanel"));
+            float time = Time.time;
+            Transform bullet = Play.Find<PlayerBullet_CS>().transform;
+            Vector3 at = bullet.position;
+            Play.Run("wait 2");
+            Assert.Equal(time, Time.time);
+            Assert.Equal(at, bullet.position);
+
+            Play.Run("click PausePanel_CS.OnReturnClick");
+            foreach (string count in new[] { "3", "2", "1", "GO!" })
+            {
+                Assert.Contains("PauseTimer: " + count + "\n", Play.Run("wait 0.5", "show"));
+                Assert.Equal(time, Time.time);
+                Play.Run("wait 0.5");
+            }
+            Play.Run("wait 1");
+            Assert.DoesNotContain("PauseTimer", Play.Run("show"));
+            Assert.Equal(0, Play.Alpha("PausePanel"));
+            Assert.True(Time.time > time);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ManaTests
+    {
+        // Job 7: mana due while away comes back on the server's time; asking friends is refused
+        // (no sign-in); a rewarded video gives 2 mana, held at the cap, and is then no longer offered.
+        [Fact]
+        public void ManaComesBackAVideoGivesTwoAndAskingFriendsIsRefused()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("Mana", 2);
+            MyPlayerPrefs_CS.SetString("NextMana", DateTime.UtcNow.AddMinutes(-25).ToString());
+
+            Play.Start(data);
+            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowBossRush false", "wait 1");
+            Assert.Equal(4, MyPlayerPrefs_CS.GetInt("Mana")); // one due 25 minutes ago, one 5 minutes ago
+            Assert.Matches("^1[45]:[0-5][0-9]$", Play.Seen("NextMana")); // the next in about 15 minutes
+            Assert.True(Play.Named<Button>("FacebookRefillManaButton").interactable);
+
+            Play.Run("click FacebookRefillManaButton_CS.OnButtonClicked", "wait 1");
+            Assert.Equal(4, MyPlayerPrefs_CS.GetInt("Mana"));
+            Assert.True(StartMenuManager_CS.Instance.ShowingMap);
+            Assert.False(MyPlayerPrefs_CS.HasKey("FBLoggedInPast"));
+
+            Play.Run("click StartMenuManager_CS.ShowBossRush false", "wait 1");
+            Assert.True(Play.Named<Button>("Add2ManaButton").interactable);
+            Play.Run("click Add2ManaButton_CS.OnButtonClicked", "wait 1");
+            Assert.Equal(5, MyPlayerPrefs_CS.GetInt("Mana")); // 4 + 2, held at 5
+            Assert.Equal("", Play.Seen("NextMana"));
+            Assert.False(Play.Named<Button>("Add2ManaButton").interactable);
+        }
+    }
+}
