@@ -87,7 +87,6 @@ namespace Host
             GameObject texts = Ui("Canvas", gcGo);
             texts.AddComponent<Canvas>();
             Label("CoinsText", texts);
-            Label("scoreText", texts);
             yield return gcGo;
         }
 
@@ -113,6 +112,7 @@ namespace Host
 
             SplashMenu_CS splash = Splash(canvas);
             OptionMenu_CS options = Options<OptionMenu_CS>(Ui("OptionMenu", canvas));
+            options.GetComponent<CanvasGroup>().DeactivateCanvas();
 
             GameObject screen = Ui("ConnectingScreen", canvas);
             screen.AddComponent<CanvasGroup>();
@@ -341,7 +341,13 @@ namespace Host
 
             GameObject debug = Ui("DebugTimePanel", root);
             debug.AddComponent<CanvasGroup>();
-            Fields(debug.AddComponent<DebugTimePanel>(), "todayText", Label("TodayText", debug));
+            DebugTimePanel debugPanel = Fields(debug.AddComponent<DebugTimePanel>(), "todayText", Label("TodayText", debug));
+            Btn("AddDay", debug, debugPanel.AddDay);
+            Btn("AddHours", debug, debugPanel.AddHours);
+            Btn("AddMinutes", debug, debugPanel.AddMinutes);
+            Btn("Add18Minutes", debug, debugPanel.Add18Minutes);
+            Btn("Clear", debug, debugPanel.Clear);
+            Btn("Close", debug, debugPanel.HideDebug);
 
             Fields(menu, "_topBar", topBar.transform, "_bossPanel", boss, "_homePanel", home, "_endlessPanel", endless,
                 "_steamLeaderboardPanel", steam, "_optionsPanel", options, "_dailyRewardsPanel", dailyRewards,
@@ -379,7 +385,8 @@ namespace Host
         {
             GameObject go = Engine.NewPrefab(name);
             go.AddComponent<RectTransform>();
-            return Fields(go.AddComponent<ChestMap_CS>(), "_parts", Label("ChestParts", go), "_button", Btn("ChestButton", go));
+            ChestMap_CS chest = go.AddComponent<ChestMap_CS>();
+            return Fields(chest, "_parts", Label("ChestParts", go), "_button", Btn("ChestButton", go, chest.OnButtonClick));
         }
 
         static MainPanel_CS Home(GameObject parent, FooterButton_CS footer)
@@ -414,13 +421,13 @@ namespace Host
             Fields(mana, "_manaIcons", ManaIcons("Mana", manaGo, GameController_CS.START_MANA), "_extraManaBox", extra, "_nextMana", nextMana);
 
             GameObject energyGo = Ui("EnergyBar", p);
-            Fields(energyGo.AddComponent<BossRushEnergybar_CS>(), "_bar", Img("EnergyFill", energyGo));
+            Fields(energyGo.AddComponent<BossRushEnergybar_CS>(), "_bar", Fill("EnergyFill", energyGo));
             GameObject rewardsGo = Ui("RewardsBar", p);
             BossRushRewardsBar_CS rewards = rewardsGo.AddComponent<BossRushRewardsBar_CS>();
             var glows = new Image[6];
             for (int i = 0; i < glows.Length; i++)
                 glows[i] = Img("RewardGlow" + i, rewardsGo);
-            Fields(rewards, "_bar", Img("RewardsFill", rewardsGo), "_glows", glows);
+            Fields(rewards, "_bar", Fill("RewardsFill", rewardsGo), "_glows", glows);
             GameObject rankGo = Ui("Rank", p);
             rankGo.AddComponent<Canvas>();
             Ui<ParticleSystem>("RankParticles", rankGo).gameObject.AddComponent<ParticleSystemRenderer>();
@@ -451,7 +458,7 @@ namespace Host
             for (int i = 0; i < count; i++)
             {
                 Image icon = Img(name + i, parent);
-                icons[i] = Fields(icon.gameObject.AddComponent<ManaIcon_CS>(), "_fill", Img(name + "Fill" + i, icon.gameObject));
+                icons[i] = Fields(icon.gameObject.AddComponent<ManaIcon_CS>(), "_fill", Fill(name + "Fill" + i, icon.gameObject));
             }
             return icons;
         }
@@ -519,7 +526,7 @@ namespace Host
         {
             SkillBar_CS bar = Ui<SkillBar_CS>(name, parent);
             GameObject b = bar.gameObject;
-            return Fields(bar, "_bg_bar", Img(name + "Bg", b), "_upgrade_bar", Img(name + "Upgrade", b), "_skill_bar", Img(name + "Fill", b),
+            return Fields(bar, "_bg_bar", Img(name + "Bg", b), "_upgrade_bar", Fill(name + "Upgrade", b), "_skill_bar", Fill(name + "Fill", b),
                 "_skillText", Label(name + "Text", b), "_skillName", skill);
         }
 
@@ -570,6 +577,14 @@ namespace Host
         {
             Image image = Ui<Image>(name, parent);
             image.sprite = Art.Blank(name);
+            return image;
+        }
+
+        // An image that shows a part of itself, as a bar or a gauge does.
+        static Image Fill(string name, GameObject parent)
+        {
+            Image image = Img(name, parent);
+            image.type = Image.Type.Filled;
             return image;
         }
 

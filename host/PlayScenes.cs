@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 
@@ -17,6 +18,7 @@ namespace Host
             s.LevelParts(controller);
             s.PanelEnd(controller);
             s.Player<Player_CS>();
+            s.PowerupButtons();
             s.Activate();
         }
 
@@ -40,11 +42,12 @@ namespace Host
             EndlessPanel_InGame_CS panel = Group(Ui("EndlessPanel", s.Canvas), true).gameObject.AddComponent<EndlessPanel_InGame_CS>();
             Wire.Set(panel, "_score", Label("EndlessScore", panel.transform));
             Wire.Set(panel, "_best", Label("EndlessBest", panel.transform));
-            Btn("RetryButton", panel.transform, "RETRY");
-            Btn("MapButton", panel.transform, "MAP");
+            Btn("RetryButton", panel.transform, "RETRY", panel.Retry);
+            Btn("MapButton", panel.transform, "MAP", panel.ToMap);
             Wire.Set(controller, "_endlessPanel", panel);
             Wire.Set(controller, "_panelStart", s.PanelStart);
             s.Player<Player_Endless_CS>();
+            s.PowerupButtons();
             s.Activate();
         }
 
@@ -63,6 +66,7 @@ namespace Host
             Wire.Set(controller, "_timer", timer);
             Wire.Set(controller, "_bossRushPanel", BossRushPanel(s.Canvas));
             s.Player<Player_BossRush_CS>();
+            s.PowerupButtons();
             s.Activate();
         }
 
@@ -86,13 +90,13 @@ namespace Host
             Wire.Set(panel, "_nextMana", nextMana);
             Wire.Set(panel, "_bossImage", Img("BossImage", content));
             BossRushEnergybar_CS energy = Ui("EnergyBar", content).AddComponent<BossRushEnergybar_CS>();
-            Wire.Set(energy, "_bar", Img("Fill", energy.transform));
+            Wire.Set(energy, "_bar", Fill("EnergyFill", energy.transform));
             Wire.Set(panel, "_energyBar", energy);
             Wire.Set(panel, "_bossName", Label("BossName", content));
             Wire.Set(panel, "_bossHPPercentage", Label("BossHPPercentage", content));
             Wire.Set(panel, "_bossHP", Label("BossHP", content));
             BossRushRewardsBar_CS rewards = Ui("RewardsBar", content).AddComponent<BossRushRewardsBar_CS>();
-            Wire.Set(rewards, "_bar", Img("Fill", rewards.transform));
+            Wire.Set(rewards, "_bar", Fill("RewardsFill", rewards.transform));
             Image[] glows = new Image[6];
             for (int i = 0; i < glows.Length; i++)
                 glows[i] = Img("Glow" + (i + 1), rewards.transform);
@@ -110,8 +114,10 @@ namespace Host
             Image defeated = Img("Defeated", content);
             defeated.enabled = false;
             Wire.Set(panel, "_defeated", defeated);
-            Wire.Set(panel, "_closeButton", Btn("CloseButton", content, "MAP"));
-            Wire.Set(panel, "_fightButton", Btn("FightButton", content, "FIGHT").gameObject.AddComponent<FightButton_CS>());
+            Wire.Set(panel, "_closeButton", Btn("CloseButton", content, "MAP", panel.ToMap));
+            Button fight = Btn("FightButton", content, "FIGHT");
+            Wire.Set(panel, "_fightButton", fight.gameObject.AddComponent<FightButton_CS>());
+            fight.onClick.AddListener(fight.GetComponent<FightButton_CS>().OnButtonClick);
 
             GameObject claimGo = Ui("ClaimPanel", canvas);
             ClaimPanel_CS claim = claimGo.AddComponent<ClaimPanel_CS>();
@@ -119,7 +125,7 @@ namespace Host
             Wire.Set(claim, "_content", claimContent);
             Wire.Set(claim, "_bossRushPanel", panel);
             Wire.Set(claim, "_price", Label("Price", claimContent));
-            Wire.Set(claim, "_claimButton", Btn("ClaimButton", claimContent, "CLAIM"));
+            Wire.Set(claim, "_claimButton", Btn("ClaimButton", claimContent, "CLAIM", claim.OnButtonClick));
             Wire.Set(claim, "_container", (RectTransform)claimContent);
             Wire.Set(claim, "_moneyParticles", Prefabs.MoneyParticles);
             claim.glowAsset = Glow;
@@ -134,7 +140,7 @@ namespace Host
             {
                 Image image = Img(name + (i + 1), parent);
                 icons[i] = image.gameObject.AddComponent<ManaIcon_CS>();
-                Wire.Set(icons[i], "_fill", Img("Fill", image.transform));
+                Wire.Set(icons[i], "_fill", Fill(name + "Fill" + (i + 1), image.transform));
             }
             return icons;
         }
@@ -150,6 +156,7 @@ namespace Host
             public PausePanel_CS PausePanel;
             GameObject _cameraRoot, _backgroundRoot, _playerRoot, _griffonRoot, _teleportRoot;
             GriffonInvokeButton_CS _griffonButton;
+            GriffonManager_CS _griffonManager;
             GriffonIndicator_CS _griffonIndicator;
             InGameMessageManager_CS _messages;
             Image _deathEffect;
@@ -208,6 +215,7 @@ namespace Host
             public void Hud(bool levelScore)
             {
                 CanvasGroup coins = Group(Ui("Coins", Canvas), false);
+                Label("scoreText", Canvas);
                 if (levelScore)
                     Label("BestScore", Canvas).gameObject.AddComponent<BestScore_CS>();
 
@@ -229,9 +237,9 @@ namespace Host
                 Wire.Set(PausePanel, "_beepSound", new AudioClip());
                 Wire.Set(PausePanel, "_timer", Label("PauseTimer", Canvas));
                 Wire.Set(PausePanel, "_contentResize", (RectTransform)Ui("ContentResize", content).transform);
-                Wire.Set(PausePanel, "_resume", Btn("ResumeButton", content, "RESUME"));
-                Wire.Set(PausePanel, "_map", Btn("MapButton", content, "MAP"));
-                Wire.Set(PausePanel, "_options", Btn("OptionsButton", content, "OPTIONS"));
+                Wire.Set(PausePanel, "_resume", Btn("ResumeButton", content, "RESUME", PausePanel.OnReturnClick));
+                Wire.Set(PausePanel, "_map", Btn("MapButton", content, "MAP", PausePanel.ToMap));
+                Wire.Set(PausePanel, "_options", Btn("OptionsButton", content, "OPTIONS", PausePanel.Options));
                 Wire.Set(PausePanel, "_glowAsset", Glow);
 
                 GameObject panelStart = Ui("PanelStart", Canvas);
@@ -239,6 +247,7 @@ namespace Host
                 PanelStart = panelStart.AddComponent<PanelStartController_CS>();
                 Button startButton = Btn("StartButton", panelStart.transform, "PLAY");
                 StartButton_CS start = startButton.gameObject.AddComponent<StartButton_CS>();
+                startButton.onClick.AddListener(start.OnButtonClick);
                 Wire.Set(start, "_panelStart", PanelStart);
                 Wire.Set(start, "_particles", Ui("Particles", start.transform).AddComponent<ParticleSystem>());
                 Wire.Set(start, "_explosionOnPlay", Ui("ExplosionOnPlay", start.transform).AddComponent<ParticleSystem>());
@@ -252,14 +261,11 @@ namespace Host
                 Wire.Set(previews, "_companion1", Label("Companion1", previews.transform));
                 Wire.Set(previews, "_companion2", Label("Companion2", previews.transform));
                 Wire.Set(previews, "_bullets", Label("BulletsLevel", previews.transform));
-                Button shield = Btn("ShieldVideoButton", panelStart.transform);
-                Wire.Set(shield.gameObject.AddComponent<ShieldVideoButton_CS>(), "_equippedSprite", Art.Blank("ShieldEquipped"));
-                Button shieldTimer = Btn("ShieldTimer", shield.transform, "SHIELD");
-                shieldTimer.gameObject.AddComponent<ShieldButtonTimer_CS>();
 
                 GameObject pauseHolder = Ui("PauseButtonHolder", Canvas);
                 Button pauseButton = Btn("PauseButton", pauseHolder.transform);
                 PauseButton_CS pause = pauseButton.gameObject.AddComponent<PauseButton_CS>();
+                pauseButton.onClick.AddListener(pause.OnClick);
                 Wire.Set(pause, "coins", coins);
                 Wire.Set(pause, "_buttonImage", pauseButton.image);
                 Wire.Set(pause, "_pausePanel", PausePanel);
@@ -268,13 +274,14 @@ namespace Host
                 GameObject indicator = Ui("GriffonIndicator", Canvas);
                 indicator.transform.position = new Vector3(-2.8f, 3.6f, 0);
                 _griffonIndicator = indicator.AddComponent<GriffonIndicator_CS>();
-                _griffonIndicator.fillBar = Img("Fill", indicator.transform);
+                _griffonIndicator.fillBar = Fill("GriffonFill", indicator.transform);
                 _griffonIndicator.fillBar.fillAmount = 0;
                 Img("Glow", indicator.transform).gameObject.AddComponent<GriffonIndicatorGlow_CS>();
 
                 Button griffonButton = Btn("GriffonButton", Canvas);
                 griffonButton.gameObject.AddComponent<CanvasGroup>();
                 _griffonButton = griffonButton.gameObject.AddComponent<GriffonInvokeButton_CS>();
+                griffonButton.onClick.AddListener(_griffonButton.InvokeGriffon);
                 Wire.Set(_griffonButton, "_grifoneKey", Img("Key", griffonButton.transform));
                 Wire.Set(_griffonButton, "_ps4", Art.Blank("KeySquare"));
                 Wire.Set(_griffonButton, "_x", Art.Blank("KeyX"));
@@ -336,9 +343,9 @@ namespace Host
                 Wire.Set(panel, "_pointsContainer", (RectTransform)Ui("Points", content).transform);
                 GameObject buttons = Ui("Buttons", content);
                 Wire.Set(panel, "_buttonsLayout", buttons.AddComponent<VerticalLayoutGroup>());
-                Button video = Btn("VideoButton", buttons.transform, "COINS X2");
-                Button retry = Btn("RetryButton", buttons.transform, "RETRY");
-                Button map = Btn("MapButton", buttons.transform, "MAP");
+                Button video = Btn("VideoButton", buttons.transform, "COINS X2", panel.VideoCoinsMultiplier);
+                Button retry = Btn("RetryButton", buttons.transform, "RETRY", panel.Restart);
+                Button map = Btn("MapButton", buttons.transform, "MAP", panel.ToMap);
                 panel.videoButton = video;
                 panel.mapButton = map;
                 panel.retryButtonText = retry.GetComponentInChildren<Text>();
@@ -348,11 +355,11 @@ namespace Host
                 panel.glowAsset = Glow;
                 GameObject cont = Ui("ContinuePanel", Canvas);
                 cont.AddComponent<CanvasGroup>();
-                Wire.Set(cont.AddComponent<ContinuePanel_CS>(), "_panelEnd", group);
+                ContinuePanel_CS continuePanel = Wire.Set(cont.AddComponent<ContinuePanel_CS>(), "_panelEnd", group);
                 Label("ContinueText", cont.transform, "CONTINUE?");
-                Btn("ContinueButton", cont.transform, "CONTINUE");
-                Btn("NoButton", cont.transform, "NO");
-                Wire.Set(controller, "_continuePanel", cont.GetComponent<ContinuePanel_CS>());
+                Btn("ContinueButton", cont.transform, "CONTINUE", continuePanel.Continue);
+                Btn("NoButton", cont.transform, "NO", continuePanel.Close);
+                Wire.Set(controller, "_continuePanel", continuePanel);
             }
 
             public void Player<T>() where T : Player_CS
@@ -389,7 +396,7 @@ namespace Host
                 Wire.Set(player.shield, "_effect", shieldEffect);
 
                 _griffonRoot = Root("GriffonManager");
-                GriffonManager_CS griffon = _griffonRoot.AddComponent<GriffonManager_CS>();
+                GriffonManager_CS griffon = _griffonManager = _griffonRoot.AddComponent<GriffonManager_CS>();
                 Wire.Set(griffon, "_indicator", _griffonIndicator.transform);
                 Wire.Set(griffon, "_chargeParticle", Prefabs.ChargeParticle);
                 GameObject animation = Prefabs.Child("Griffon", _griffonRoot.transform);
@@ -413,6 +420,25 @@ namespace Host
                 Wire.Set(teleport, "_spawnPoint", spawn.AddComponent<ParticleSystem>());
                 Wire.Set(teleport, "_lightBlender", Prefabs.Sprite("LightBender", _teleportRoot.transform).gameObject.AddComponent<LightBender>());
                 Wire.Set(teleport, "_shadow", Prefabs.Sprite("TeleportShadow", _teleportRoot.transform));
+            }
+
+            // The start panel's power-ups for a video, each with its timer; made after the player, so they
+            // start after it has loaded the saved expiries.
+            public void PowerupButtons()
+            {
+                PowerupButton<ShieldVideoButton_CS, ShieldButtonTimer_CS>("Shield", "SHIELD");
+                PowerupButton<MagnetVideoButton_CS, MagnetButtonTimer_CS>("Magnet", "MAGNET");
+                _griffonManager.griffonButtonTimer = PowerupButton<GriffonVideoButton_CS, GriffonButtonTimer_CS>("Griffon", "GRIFFIN");
+            }
+
+            TTimer PowerupButton<TVideo, TTimer>(string name, string label) where TVideo : PowerupVideoButton_CS where TTimer : PowerupTimer_CS
+            {
+                Button button = Btn(name + "VideoButton", PanelStart.transform);
+                Wire.Set(button.gameObject.AddComponent<TVideo>(), "_equippedSprite", Art.Blank(name + "Equipped"));
+                Button timer = Btn(name + "Timer", button.transform, label);
+                TTimer countdown = timer.gameObject.AddComponent<TTimer>();
+                timer.onClick.AddListener(countdown.OnClick);
+                return countdown;
             }
 
             // Wakes the roots in the order their Awakes need: the player looks for the pause button,
@@ -462,13 +488,23 @@ namespace Host
             return image;
         }
 
-        static Button Btn(string name, Transform parent, string text = null)
+        // An image that shows a part of itself, as a bar or a gauge does.
+        static Image Fill(string name, Transform parent)
+        {
+            Image image = Img(name, parent);
+            image.type = Image.Type.Filled;
+            return image;
+        }
+
+        static Button Btn(string name, Transform parent, string text = null, UnityAction onClick = null)
         {
             Image image = Img(name, parent);
             Button button = image.gameObject.AddComponent<Button>();
             button.targetGraphic = image;
             if (text != null)
                 Label(name + "Text", button.transform, text);
+            if (onClick != null)
+                button.onClick.AddListener(onClick);
             return button;
         }
 

@@ -13,7 +13,7 @@ namespace Host
             Directory.CreateDirectory(data);
             Boot.Start(data, server);
             string line;
-            while ((line = Console.ReadLine()) != null)
+            while (!UnityEngine.Application.isQuitting && (line = Console.ReadLine()) != null)
                 Console.Write(Commands.Execute(line));
             UnityEngine.Application.Quit();
         }

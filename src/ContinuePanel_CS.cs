@@ -22,13 +22,16 @@ public class ContinuePanel_CS : MonoBehaviour
 
     void Show()
     {
+        _panelEnd.GetComponent<PanelEndController_CS>().enabled = true;
         _canvasGroup.ActivateCanvas();
     }
 
+    // The hidden end panel stops answering Back until the next death shows it again.
     public void Continue()
     {
         _canvasGroup.DeactivateCanvas();
         _panelEnd.DeactivateCanvas();
+        _panelEnd.GetComponent<PanelEndController_CS>().enabled = false;
         GameController_CS.Instance.SetPlay();
         InGameLevelController_CS.Instance.ContinueGame();
     }

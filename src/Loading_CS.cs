@@ -9,6 +9,10 @@ public class Loading_CS : MonoBehaviour
     void Start()
     {
         GameController_CS gameController = GameController_CS.Instance;
+        // After ClearAll_CS the saves are empty: the kept GameController_CS goes too, so that "Map"
+        // makes it again from empty data.
+        if (!MyPlayerPrefs_CS.HasKey("Heros.data"))
+            Destroy(gameController.gameObject);
         if (gameController.IsLevels)
             SceneManager.LoadScene("Levels");
         else if (gameController.IsBossRush)

@@ -14,6 +14,8 @@ public class UnityAds_CS : MonoBehaviour
     // Raised when video readiness changes.
     public Action<bool> OnVideoCheck;
     public Action<bool> OnVideoShieldResult;
+    public Action<bool> OnVideoMagnetResult;
+    public Action<bool> OnVideoGriffinResult;
 
     bool _wasReady;
 
@@ -73,6 +75,24 @@ public class UnityAds_CS : MonoBehaviour
         {
             if (OnVideoShieldResult != null)
                 OnVideoShieldResult(result == ShowResult.Finished);
+        });
+    }
+
+    public bool PlayVideoMagnet()
+    {
+        return PlayVideo(result =>
+        {
+            if (OnVideoMagnetResult != null)
+                OnVideoMagnetResult(result == ShowResult.Finished);
+        });
+    }
+
+    public bool PlayVideoGriffin()
+    {
+        return PlayVideo(result =>
+        {
+            if (OnVideoGriffinResult != null)
+                OnVideoGriffinResult(result == ShowResult.Finished);
         });
     }
 

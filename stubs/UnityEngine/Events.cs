@@ -9,7 +9,7 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase<TAction> where TAction : Delegate
     {
-        protected readonly List<TAction> _calls = new List<TAction>();
+        protected List<TAction> _calls = new List<TAction>(); // a clone keeps the calls on objects (as persistent listeners), pointed at the clone's copies
         public void AddListener(TAction call) => _calls.Add(call);
         public void RemoveListener(TAction call) => _calls.Remove(call);
         public void RemoveAllListeners() => _calls.Clear();

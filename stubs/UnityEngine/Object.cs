@@ -139,6 +139,7 @@ namespace UnityEngine
             if (t.IsValueType || t == typeof(string)) return true;
             if (typeof(Object).IsAssignableFrom(t)) { if (v is Object o && map.TryGetValue(o, out var m)) result = m; return true; }
             if (v == null) return depth == 0 ? false : true;
+            if (v is Delegate d) { result = d.Target is Object target ? Delegate.CreateDelegate(d.GetType(), map.TryGetValue(target, out var m) ? m : target, d.Method) : null; return result != null; }
             if (t.IsArray)
             {
                 var a = (Array)v; var et = t.GetElementType();
@@ -150,7 +151,7 @@ namespace UnityEngine
             {
                 var et = t.GetGenericArguments()[0];
                 var nl = (IList)Activator.CreateInstance(t);
-                foreach (var e in (IList)v) { if (!TryCopy(e, et, map, depth + 1, out var ne)) return false; nl.Add(ne); }
+                foreach (var e in (IList)v) { if (TryCopy(e, et, map, depth + 1, out var ne)) nl.Add(ne); else if (!(e is Delegate)) return false; }
                 result = nl; return true;
             }
             if (depth < 8 && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && v.GetType().Assembly != typeof(object).Assembly)

@@ -33,6 +33,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Type type { get; set; }
         Sprite _overrideSprite;
         float _fillAmount = 1f;
         public Sprite sprite { get; set; }

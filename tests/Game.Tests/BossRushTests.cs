@@ -19,7 +19,7 @@ namespace Game.Tests
         {
             Play.Start(data);
             string map = Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowBossRush false", "wait 1", "show");
-            Play.Run("click FightButton_CS.OnButtonClick", "wait 1", "click PanelStartController_CS.StartGame");
+            Play.Run("click FightButton", "wait 1", "click StartButton");
             return map;
         }
 
@@ -75,11 +75,13 @@ namespace Game.Tests
             Assert.Contains("TutorialHelps: USE THE ARROW KEYS TO MOVE\n", shown);
             Assert.Null(Play.Find<BossController_CS>());
 
-            foreach (var (action, next) in new[] { ("HorizontalAxis", "SPEED UP"), ("SpeedUp", "GRIFFIN"), ("Griffin", "TELEPORT"), ("TeletransportLeft", "IT'S TIME TO GO!") })
+            float x = Player_CS.Instance.transform.position.x;
+            foreach (var (keys, next) in new[] { ("hold HorizontalAxis -1", "SPEED UP"), ("hold SpeedUp 1", "GRIFFIN"), ("press Griffin", "TELEPORT"), ("press TeletransportLeft", "IT'S TIME TO GO!") })
             {
-                Play.Run("wait 1", "press " + action, "wait 2.5");
+                Play.Run("wait 1", keys, "wait 2.5", "hold HorizontalAxis 0", "hold SpeedUp 0");
                 Assert.Contains("TutorialTitle: " + next + "\n", Play.Run("show"));
             }
+            Assert.True(Player_CS.Instance.transform.position.x < x - 1); // the arrow kept held moved the player on
             Play.Run("wait 2.5");
             Assert.True(MyPlayerPrefs_CS.HasKey("TutorialCompleted"));
             Assert.Equal(0, Play.Alpha("Tutorial"));

@@ -22,5 +22,20 @@ namespace Game.Tests
             Assert.Contains("scene Map\n", shown);
             Assert.Contains("ChestParts: 1/4\n", shown);
         }
+
+        // A whole chest on the map opens its popup and pays the level's chest, then a new one is
+        // put on the level.
+        [Fact]
+        public void AWholeChestOnTheMapPaysItsCoins()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("ChestParts1", 4);
+            Play.Start(data);
+            Play.Run("click PlayButton", "wait 1", "click ChestButton", "wait 1");
+            Assert.Equal("100", Play.Seen("TreasureCoins"));
+            Play.Run("click TreasureOpenButton", "wait 1");
+            Assert.Equal("100", Play.Seen("CoinsText"));
+            Assert.DoesNotContain("ChestParts: 4/4", Play.Run("show"));
+        }
     }
 }

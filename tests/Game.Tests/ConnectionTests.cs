@@ -15,7 +15,7 @@ namespace Game.Tests
         public void TheDebugPanelShiftsTheServerTimeAskedBehindTheConnectingScreen()
         {
             Play.Start(Play.Save());
-            Play.Run("click DebugTimePanel.ShowDebug", "click DebugTimePanel.AddDay", "click GetServerDate_CS.CheckConnection");
+            Play.Run("press Menu", "click AddDay", "click GetServerDate_CS.CheckConnection");
             Assert.Equal("CONNECTING...", Play.Seen("ConnectingText"));
             Assert.Equal(Color.white, Play.Named<Image>("WifiIcon").color);
             Assert.Equal(0f, Time.timeScale);

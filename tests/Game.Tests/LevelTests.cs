@@ -9,7 +9,7 @@ namespace Game.Tests
         static void StartLevel1()
         {
             Play.ToLevel(Play.Save(), 1);
-            Play.Run("click PanelStartController_CS.StartGame");
+            Play.Run("click StartButton");
         }
 
         static bool EndPanel() => Play.Alpha("PanelEnd") == 1;
@@ -34,8 +34,14 @@ namespace Game.Tests
             Assert.Contains("Record: NEW RECORD\n", shown);
             Assert.Contains("MapButtonText: NEXT\n", shown);
             Assert.Equal(1, MyPlayerPrefs_CS.GetInt("LevelBeaten"));
+
+            shown = Play.Run("click MapButton", "wait 1", "show");
+            Assert.Contains("scene Map\n", shown);
+            Assert.DoesNotContain("scoreText", shown); // the match's score stays with the level
         }
 
+        // After a continue, Back pauses (the hidden end panel no longer answers it) and Back again
+        // resumes; at the next death Back on the end panel goes to the map.
         [Fact]
         public void DyingShowsGameOverWithContinueThenRestartOrBackToTheMap()
         {
@@ -43,21 +49,28 @@ namespace Game.Tests
             Assert.True(Play.Until(EndPanel, 90));
             Assert.Contains("PanelTitle: GAME OVER\n", Play.Run("show"));
             Assert.Equal(1, Play.Alpha("ContinuePanel"));
+            Play.Run("click NoButton", "click RetryButton", "wait 1");
+            string shown = Play.Run("show");
+            Assert.Contains("scene Levels\n", shown);
+            Assert.Contains("scoreText: \n", shown);
+            Assert.Equal(1, Play.Alpha("PanelStart"));
+            Assert.Equal(0, Play.Alpha("PanelEnd"));
 
-            Play.Run("click ContinuePanel_CS.Continue", "wait 4.5");
+            Play.Run("click StartButton");
+            Assert.True(Play.Until(EndPanel, 90));
+            Play.Run("click ContinueButton", "wait 4.5");
             Assert.Equal(0, Play.Alpha("PanelEnd"));
             Assert.True(Player_CS.Instance.IsPlayerAlive && Player_CS.Instance.IsShieldActive);
             Assert.True(GameController_CS.Instance.IsPlaying());
 
-            Assert.True(Play.Until(EndPanel, 90));
-            Play.Run("click ContinuePanel_CS.Close", "click PanelEndController_CS.Restart", "wait 1");
-            Assert.Contains("scene Levels\n", Play.Run("show"));
-            Assert.Equal(1, Play.Alpha("PanelStart"));
-            Assert.Equal(0, Play.Alpha("PanelEnd"));
+            Play.Run("press Back", "wait 1");
+            Assert.Equal(1, Play.Alpha("PausePanel"));
+            Assert.Contains("PauseTimer: 3\n", Play.Run("press Back", "wait 0.5", "show"));
+            Play.Run("wait 3");
+            Assert.True(GameController_CS.Instance.IsPlaying());
 
-            Play.Run("click PanelStartController_CS.StartGame");
             Assert.True(Play.Until(EndPanel, 90));
-            Play.Run("click PanelEndController_CS.ToMap", "wait 1");
+            Play.Run("press Back", "wait 1");
             Assert.Contains("scene Map\n", Play.Run("show"));
         }
 
@@ -65,7 +78,7 @@ namespace Game.Tests
         public void PauseStopsThePlayAndResumeCountsThreeTwoOneBeforeItGoesOn()
         {
             StartLevel1();
-            Play.Run("wait 2", "click PauseButton_CS.OnClick", "wait 1");
+            Play.Run("wait 2", "click PauseButton", "wait 1");
             Assert.Equal(1, Play.Alpha("PausePanel"));
             float time = Time.time;
             Transform bullet = Play.Find<PlayerBullet_CS>().transform;
@@ -74,7 +87,7 @@ namespace Game.Tests
             Assert.Equal(time, Time.time);
             Assert.Equal(at, bullet.position);
 
-            Play.Run("click PausePanel_CS.OnReturnClick");
+            Play.Run("click ResumeButton");
             foreach (string count in new[] { "3", "2", "1", "GO!" })
             {
                 Assert.Contains("PauseTimer: " + count + "\n", Play.Run("wait 0.5", "show"));

@@ -21,17 +21,32 @@ namespace Game.Tests
             Assert.Matches("^1[45]:[0-5][0-9]$", Play.Seen("NextMana")); // the next in about 15 minutes
             Assert.True(Play.Named<Button>("FacebookRefillManaButton").interactable);
 
-            Play.Run("click FacebookRefillManaButton_CS.OnButtonClicked", "wait 1");
+            Play.Run("click FacebookRefillManaButton", "wait 1");
             Assert.Equal(4, MyPlayerPrefs_CS.GetInt("Mana"));
             Assert.True(StartMenuManager_CS.Instance.ShowingMap);
             Assert.False(MyPlayerPrefs_CS.HasKey("FBLoggedInPast"));
 
             Play.Run("click StartMenuManager_CS.ShowBossRush false", "wait 1");
             Assert.True(Play.Named<Button>("Add2ManaButton").interactable);
-            Play.Run("click Add2ManaButton_CS.OnButtonClicked", "wait 1");
+            Play.Run("click Add2ManaButton", "wait 1");
             Assert.Equal(5, MyPlayerPrefs_CS.GetInt("Mana")); // 4 + 2, held at 5
             Assert.Equal("", Play.Seen("NextMana"));
-            Assert.False(Play.Named<Button>("Add2ManaButton").interactable);
+            Assert.Equal("Add2ManaButton can't be clicked\n", Play.Run("click Add2ManaButton"));
+        }
+
+        // With no mana left FIGHT is greyed out and takes no click.
+        [Fact]
+        public void WithNoManaFightCannotBeClicked()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("Mana", 0);
+            MyPlayerPrefs_CS.SetString("NextMana", DateTime.UtcNow.AddMinutes(10).ToString());
+            Play.Start(data);
+            Play.Run("click PlayButton", "click BossRushFooterButton", "wait 1");
+            Assert.Contains("FightButton: greyed out\n", Play.Run("show"));
+            Assert.Equal("FightButton can't be clicked\n", Play.Run("click FightButton"));
+            Assert.Contains("scene Map\n", Play.Run("wait 1", "show"));
+            Assert.Equal(0, MyPlayerPrefs_CS.GetInt("Mana"));
         }
     }
 }

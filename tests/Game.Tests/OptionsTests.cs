@@ -14,9 +14,9 @@ namespace Game.Tests
             string data = Play.Save();
             Play.Start(data);
             Assert.True(Play.Named<AudioSource>("BGMusic").isPlaying);
-            Play.Run("click SplashMenu_CS.OnOptionButtonClick", "wait 1",
-                "click OptionMenu_CS.OnMusicToggle false", "click OptionMenu_CS.OnEffectsToggle false",
-                "click OptionMenu_CS.OnMusicSliderValueChanged 0.3", "click OptionMenu_CS.OnEffectsSliderValueChanged 0.6");
+            Play.Run("click OptionsButton", "wait 1", "click MusicToggle", "click EffectsToggle", "click MusicSlider 0.3", "click EffectsSlider 0.6");
+            string shown = Play.Run("show");
+            Assert.Contains("MusicToggle: off\nEffectsToggle: off\nMusicSlider: 0.30\nEffectsSlider: 0.60\n", shown);
             Assert.False(Play.Named<AudioSource>("BGMusic").isPlaying);
             Assert.Equal(new[] { false, false, false, false }, Toggles()); // both options menus follow
 

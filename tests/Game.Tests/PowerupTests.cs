@@ -59,25 +59,37 @@ namespace Game.Tests
             Assert.Equal(type == PowerupTypes.BulletDouble, twoGuns);
         }
 
+        // Shield, magnet and griffin each for a video on the start panel: a second click is refused
+        // while it runs, the time left is shown again in the next level and after a restart, and
+        // each ends when the server's time passes five minutes.
         [Fact]
         public void VideoPowerupsAreEquippedInPlayUntilFiveMinutesOfServerTimeHavePassed()
         {
             string data = Play.Save();
             Play.ToLevel(data, 1);
-            Play.Run("click ShieldButtonTimer_CS.OnClick", "click PowerupManager_CS.SetVideoMagnetTime 5",
-                "click PowerupManager_CS.SetVideoGriffinTime 5", "wait 2");
-            Assert.Contains("ShieldTimerText: 04:5", Play.Run("show"));
+            Play.Run("click ShieldTimer", "click MagnetTimer", "click GriffonTimer", "wait 2");
+            string shown = Play.Run("show");
+            foreach (string timer in new[] { "Shield", "Magnet", "Griffon" })
+                Assert.Matches(timer + @"TimerText: 04:5[78]\n", shown);
+            string saved = MyPlayerPrefs_CS.GetString(G_CS.MAGNET_TIME);
+            Play.Run("click MagnetTimer", "wait 1");
+            Assert.Equal(saved, MyPlayerPrefs_CS.GetString(G_CS.MAGNET_TIME));
             foreach (string key in new[] { G_CS.SHIELD_TIME, G_CS.MAGNET_TIME, G_CS.GRIFFIN_TIME })
                 Assert.InRange((DateTime.FromBinary(long.Parse(MyPlayerPrefs_CS.GetString(key))) - DateTime.UtcNow).TotalSeconds, 290, 301);
-            Play.Run("click PanelStartController_CS.StartGame", "wait 1");
+            Play.Run("click StartButton", "wait 1");
             Assert.NotNull(GameObject.Find("ShieldEffect"));
             Assert.NotNull(GameObject.Find("MagnetEffect"));
             Assert.Equal(1, Play.Alpha("GriffonButton"));
 
+            Play.ToLevel(data, 1);
+            shown = Play.Run("show");
+            foreach (string timer in new[] { "Shield", "Magnet", "Griffon" })
+                Assert.Matches(timer + @"TimerText: 0[45]:[0-5][0-9]\n", shown);
+
             MyPlayerPrefs_CS.SetInt("DebugMinutes", 6); // the server's clock 6 minutes on
             Play.ToLevel(data, 1);
-            Assert.Contains("ShieldTimerText: SHIELD\n", Play.Run("show"));
-            Play.Run("click PanelStartController_CS.StartGame", "wait 1");
+            Assert.Contains("ShieldTimerText: SHIELD\nMagnetTimerText: MAGNET\nGriffonTimerText: GRIFFIN\n", Play.Run("show"));
+            Play.Run("click StartButton", "wait 1");
             Assert.Null(GameObject.Find("ShieldEffect"));
             Assert.Null(GameObject.Find("MagnetEffect"));
             Assert.Equal(0, Play.Alpha("GriffonButton"));

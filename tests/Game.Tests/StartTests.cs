@@ -5,22 +5,30 @@ namespace Game.Tests
 {
     public class StartTests
     {
+        // Job 1: the splash with the saved coins; PLAY shows the map, where the hidden splash takes
+        // no click; back on the splash, EXIT quits.
         [Fact]
-        public void MapOpensOnTheSplashWithTheSavedCoinsAndPlayShowsTheMap()
+        public void MapOpensOnTheSplashWithTheSavedCoinsPlayShowsTheMapAndExitQuits()
         {
             string data = Play.NewDataFolder();
             Application.persistentDataPath = data;
             MyPlayerPrefs_CS.SetInt("coins", 120);
 
             Play.Start(data);
-            Assert.Contains("scene Map", Play.Run("show"));
-            Assert.Contains("CoinsText: 120", Play.Run("show"));
+            string shown = Play.Run("show");
+            Assert.Contains("scene Map\n", shown);
+            Assert.Contains("CoinsText: 120\n", shown);
             CanvasGroup splash = Play.Find<SplashMenu_CS>().GetComponent<CanvasGroup>();
             Assert.Equal(1f, splash.alpha);
 
-            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "wait 1");
+            Play.Run("click PlayButton", "wait 1");
             Assert.Equal(0f, splash.alpha);
-            Assert.False(splash.interactable);
+            Assert.Equal("PlayButton can't be clicked\n", Play.Run("click PlayButton"));
+
+            Play.Run("click BackButton", "wait 1");
+            Assert.False(Application.isQuitting);
+            Play.Run("click ExitButton");
+            Assert.True(Application.isQuitting);
         }
     }
 }
