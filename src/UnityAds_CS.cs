@@ -11,13 +11,11 @@ public class UnityAds_CS : MonoBehaviour
 
     static UnityAds_CS _instance;
 
-    // Raised when video readiness changes.
+    // Raised on each check with the video readiness, so a button made since learns it too.
     public Action<bool> OnVideoCheck;
     public Action<bool> OnVideoShieldResult;
     public Action<bool> OnVideoMagnetResult;
     public Action<bool> OnVideoGriffinResult;
-
-    bool _wasReady;
 
     public static UnityAds_CS Instance
     {
@@ -44,13 +42,8 @@ public class UnityAds_CS : MonoBehaviour
 
     void CheckVideo()
     {
-        bool ready = isReady();
-        if (ready != _wasReady)
-        {
-            _wasReady = ready;
-            if (OnVideoCheck != null)
-                OnVideoCheck(ready);
-        }
+        if (OnVideoCheck != null)
+            OnVideoCheck(isReady());
     }
 
     public bool isReady()

@@ -34,19 +34,24 @@ namespace Game.Tests
             Assert.Equal("Add2ManaButton can't be clicked\n", Play.Run("click Add2ManaButton"));
         }
 
-        // With no mana left FIGHT is greyed out and takes no click.
+        // The last mana spent on a fight: back on the map FIGHT is greyed out and takes no click, and
+        // the video for 2 is offered.
         [Fact]
-        public void WithNoManaFightCannotBeClicked()
+        public void WithNoManaFightCannotBeClickedAndAVideoGivesTwo()
         {
             string data = Play.Save();
-            MyPlayerPrefs_CS.SetInt("Mana", 0);
+            MyPlayerPrefs_CS.SetInt("Mana", 1);
             MyPlayerPrefs_CS.SetString("NextMana", DateTime.UtcNow.AddMinutes(10).ToString());
             Play.Start(data);
-            Play.Run("click PlayButton", "click BossRushFooterButton", "wait 1");
+            Play.Run("click PlayButton", "click BossRushFooterButton", "wait 1", "click FightButton", "wait 1", "click StartButton");
+            Assert.True(Play.Until(() => Play.Alpha("BossRushPanel") == 1, 90));
+            Play.Run("click CloseButton", "wait 1", "click BossRushFooterButton", "wait 1");
             Assert.Contains("FightButton: greyed out\n", Play.Run("show"));
             Assert.Equal("FightButton can't be clicked\n", Play.Run("click FightButton"));
             Assert.Contains("scene Map\n", Play.Run("wait 1", "show"));
             Assert.Equal(0, MyPlayerPrefs_CS.GetInt("Mana"));
+            Play.Run("click Add2ManaButton", "wait 1");
+            Assert.Equal(2, MyPlayerPrefs_CS.GetInt("Mana"));
         }
     }
 }
