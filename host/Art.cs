@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -10,6 +11,13 @@ namespace Host
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             sprite.name = name;
             return sprite;
+        }
+
+        // An image that shows a part of itself, as a bar or a gauge does.
+        public static Image Filled(Image image)
+        {
+            image.type = Image.Type.Filled;
+            return image;
         }
     }
 }

@@ -421,13 +421,13 @@ namespace Host
             Fields(mana, "_manaIcons", ManaIcons("Mana", manaGo, GameController_CS.START_MANA), "_extraManaBox", extra, "_nextMana", nextMana);
 
             GameObject energyGo = Ui("EnergyBar", p);
-            Fields(energyGo.AddComponent<BossRushEnergybar_CS>(), "_bar", Fill("EnergyFill", energyGo));
+            Fields(energyGo.AddComponent<BossRushEnergybar_CS>(), "_bar", Art.Filled(Img("EnergyFill", energyGo)));
             GameObject rewardsGo = Ui("RewardsBar", p);
             BossRushRewardsBar_CS rewards = rewardsGo.AddComponent<BossRushRewardsBar_CS>();
             var glows = new Image[6];
             for (int i = 0; i < glows.Length; i++)
                 glows[i] = Img("RewardGlow" + i, rewardsGo);
-            Fields(rewards, "_bar", Fill("RewardsFill", rewardsGo), "_glows", glows);
+            Fields(rewards, "_bar", Art.Filled(Img("RewardsFill", rewardsGo)), "_glows", glows);
             GameObject rankGo = Ui("Rank", p);
             rankGo.AddComponent<Canvas>();
             Ui<ParticleSystem>("RankParticles", rankGo).gameObject.AddComponent<ParticleSystemRenderer>();
@@ -458,7 +458,7 @@ namespace Host
             for (int i = 0; i < count; i++)
             {
                 Image icon = Img(name + i, parent);
-                icons[i] = Fields(icon.gameObject.AddComponent<ManaIcon_CS>(), "_fill", Fill(name + "Fill" + i, icon.gameObject));
+                icons[i] = Fields(icon.gameObject.AddComponent<ManaIcon_CS>(), "_fill", Art.Filled(Img(name + "Fill" + i, icon.gameObject)));
             }
             return icons;
         }
@@ -526,7 +526,7 @@ namespace Host
         {
             SkillBar_CS bar = Ui<SkillBar_CS>(name, parent);
             GameObject b = bar.gameObject;
-            return Fields(bar, "_bg_bar", Img(name + "Bg", b), "_upgrade_bar", Fill(name + "Upgrade", b), "_skill_bar", Fill(name + "Fill", b),
+            return Fields(bar, "_bg_bar", Img(name + "Bg", b), "_upgrade_bar", Art.Filled(Img(name + "Upgrade", b)), "_skill_bar", Art.Filled(Img(name + "Fill", b)),
                 "_skillText", Label(name + "Text", b), "_skillName", skill);
         }
 
@@ -577,14 +577,6 @@ namespace Host
         {
             Image image = Ui<Image>(name, parent);
             image.sprite = Art.Blank(name);
-            return image;
-        }
-
-        // An image that shows a part of itself, as a bar or a gauge does.
-        static Image Fill(string name, GameObject parent)
-        {
-            Image image = Img(name, parent);
-            image.type = Image.Type.Filled;
             return image;
         }
 

@@ -90,13 +90,13 @@ namespace Host
             Wire.Set(panel, "_nextMana", nextMana);
             Wire.Set(panel, "_bossImage", Img("BossImage", content));
             BossRushEnergybar_CS energy = Ui("EnergyBar", content).AddComponent<BossRushEnergybar_CS>();
-            Wire.Set(energy, "_bar", Fill("EnergyFill", energy.transform));
+            Wire.Set(energy, "_bar", Art.Filled(Img("EnergyFill", energy.transform)));
             Wire.Set(panel, "_energyBar", energy);
             Wire.Set(panel, "_bossName", Label("BossName", content));
             Wire.Set(panel, "_bossHPPercentage", Label("BossHPPercentage", content));
             Wire.Set(panel, "_bossHP", Label("BossHP", content));
             BossRushRewardsBar_CS rewards = Ui("RewardsBar", content).AddComponent<BossRushRewardsBar_CS>();
-            Wire.Set(rewards, "_bar", Fill("RewardsFill", rewards.transform));
+            Wire.Set(rewards, "_bar", Art.Filled(Img("RewardsFill", rewards.transform)));
             Image[] glows = new Image[6];
             for (int i = 0; i < glows.Length; i++)
                 glows[i] = Img("Glow" + (i + 1), rewards.transform);
@@ -116,8 +116,9 @@ namespace Host
             Wire.Set(panel, "_defeated", defeated);
             Wire.Set(panel, "_closeButton", Btn("CloseButton", content, "MAP", panel.ToMap));
             Button fight = Btn("FightButton", content, "FIGHT");
-            Wire.Set(panel, "_fightButton", fight.gameObject.AddComponent<FightButton_CS>());
-            fight.onClick.AddListener(fight.GetComponent<FightButton_CS>().OnButtonClick);
+            FightButton_CS fightButton = fight.gameObject.AddComponent<FightButton_CS>();
+            fight.onClick.AddListener(fightButton.OnButtonClick);
+            Wire.Set(panel, "_fightButton", fightButton);
 
             GameObject claimGo = Ui("ClaimPanel", canvas);
             ClaimPanel_CS claim = claimGo.AddComponent<ClaimPanel_CS>();
@@ -140,7 +141,7 @@ namespace Host
             {
                 Image image = Img(name + (i + 1), parent);
                 icons[i] = image.gameObject.AddComponent<ManaIcon_CS>();
-                Wire.Set(icons[i], "_fill", Fill(name + "Fill" + (i + 1), image.transform));
+                Wire.Set(icons[i], "_fill", Art.Filled(Img(name + "Fill" + (i + 1), image.transform)));
             }
             return icons;
         }
@@ -274,7 +275,7 @@ namespace Host
                 GameObject indicator = Ui("GriffonIndicator", Canvas);
                 indicator.transform.position = new Vector3(-2.8f, 3.6f, 0);
                 _griffonIndicator = indicator.AddComponent<GriffonIndicator_CS>();
-                _griffonIndicator.fillBar = Fill("GriffonFill", indicator.transform);
+                _griffonIndicator.fillBar = Art.Filled(Img("GriffonFill", indicator.transform));
                 _griffonIndicator.fillBar.fillAmount = 0;
                 Img("Glow", indicator.transform).gameObject.AddComponent<GriffonIndicatorGlow_CS>();
 
@@ -485,14 +486,6 @@ namespace Host
         {
             Image image = Ui(name, parent).AddComponent<Image>();
             image.sprite = Art.Blank(name);
-            return image;
-        }
-
-        // An image that shows a part of itself, as a bar or a gauge does.
-        static Image Fill(string name, Transform parent)
-        {
-            Image image = Img(name, parent);
-            image.type = Image.Type.Filled;
             return image;
         }
 
