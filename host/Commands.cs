@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
-    // The typed commands: click Name [value] (or Type.Method [arg]), press Action, hold Action Value, wait Seconds, show.
+    // The typed commands: click Name [value] (or Type.Method [arg]), press Action, hold Action Value, wait Seconds, leave, return, show.
     public static class Commands
     {
         public static string Execute(string line)
@@ -31,6 +31,11 @@ namespace Host
                         return "";
                     case "hold":
                         Rewired.ReInput.Hold(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+                        Engine.RunFrame(1f / 60f);
+                        return "";
+                    case "leave":
+                    case "return":
+                        Engine.ApplicationPause(words[0] == "leave");
                         Engine.RunFrame(1f / 60f);
                         return "";
                     case "wait":

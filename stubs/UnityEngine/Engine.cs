@@ -191,6 +191,12 @@ namespace UnityEngine
             return _methods[(type, name)] = m;
         }
 
+        // The player leaves the window (true) or comes back (false): every live behaviour hears it, as with OnApplicationQuit.
+        public static void ApplicationPause(bool pause)
+        {
+            foreach (var b in Behaviours.ToArray().Where(b => !b._destroyed && b._gameObject._live)) Send(b, "OnApplicationPause", pause, false);
+        }
+
         internal static object Call(object target, string name) => Send(target, name, null, false);
         internal static object Send(object target, string name, object arg, bool warn = true)
         {

@@ -9,13 +9,13 @@ namespace Game.Tests
 {
     public class ConnectionTests
     {
-        // Job 17: a day added on the debug time panel; the server time asked again behind the
-        // connecting screen (the game stopped meanwhile) comes back a day later.
+        // Job 17: a day added on the debug time panel; the player leaves the window and comes back,
+        // and the server time, asked again behind the connecting screen (the game stopped meanwhile), is a day later.
         [Fact]
-        public void TheDebugPanelShiftsTheServerTimeAskedBehindTheConnectingScreen()
+        public void TheDebugPanelShiftsTheServerTimeAskedWhenThePlayerComesBack()
         {
             Play.Start(Play.Save());
-            Play.Run("press Menu", "click AddDay", "click GetServerDate_CS.CheckConnection");
+            Play.Run("press Menu", "click AddDay", "leave", "return");
             Assert.Equal("CONNECTING...", Play.Seen("ConnectingText"));
             Assert.Equal(Color.white, Play.Named<Image>("WifiIcon").color);
             Assert.Equal(0f, Time.timeScale);
