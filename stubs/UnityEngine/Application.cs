@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: Application (the PC player; persistentDataPath is set by the host and tests).
 using System;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -22,7 +21,7 @@ namespace UnityEngine
         {
             if (isQuitting) return;
             isQuitting = true;
-            foreach (var b in Engine.Behaviours.ToArray().Where(b => !b._destroyed && b._gameObject._live)) Engine.Call(b, "OnApplicationQuit");
+            Engine.SendLive("OnApplicationQuit", null);
         }
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
         internal static void ResetAll() => isQuitting = false;

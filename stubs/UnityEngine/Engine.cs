@@ -191,10 +191,13 @@ namespace UnityEngine
             return _methods[(type, name)] = m;
         }
 
-        // The player leaves the window (true) or comes back (false): every live behaviour hears it, as with OnApplicationQuit.
-        public static void ApplicationPause(bool pause)
+        // The player leaves the window (true) or comes back (false).
+        public static void ApplicationPause(bool pause) => SendLive("OnApplicationPause", pause);
+
+        // A message that every live behaviour hears, as OnApplicationQuit and OnApplicationPause.
+        internal static void SendLive(string name, object arg)
         {
-            foreach (var b in Behaviours.ToArray().Where(b => !b._destroyed && b._gameObject._live)) Send(b, "OnApplicationPause", pause, false);
+            foreach (var b in Behaviours.ToArray().Where(b => !b._destroyed && b._gameObject._live)) Send(b, name, arg, false);
         }
 
         internal static object Call(object target, string name) => Send(target, name, null, false);
