@@ -78,6 +78,8 @@ namespace Game.Tests
         public void PauseStopsThePlayAndResumeCountsThreeTwoOneBeforeItGoesOn()
         {
             StartLevel1();
+            // A meteor aimed at the still player may fall before the pause, as the server's answer lands on a varying frame.
+            Play.Shield();
             Play.Run("wait 2", "click PauseButton", "wait 1");
             Assert.Equal(1, Play.Alpha("PausePanel"));
             float time = Time.time;
