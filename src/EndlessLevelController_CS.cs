@@ -150,9 +150,8 @@ public class EndlessLevelController_CS : InGameLevelController_CS
 		// short message.
 		if (actualLevel % 6 == 0)
 		{
-			// The loop count rises only on the final level of the current loop, so replaying
-			// earlier levels cannot count twice.
-			if (actualLevel == GameController.Data.worlds.Length * 6 * (GameController.EndlessCompletedTimes + 1))
+			// The loop count rises only on the final level of the last world.
+			if (actualLevel == GameController.Data.worlds.Length * 6)
 			{
                 GameController.EndlessCompletedTimes++;
             }

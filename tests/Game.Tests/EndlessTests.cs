@@ -30,5 +30,22 @@ namespace Game.Tests
             Assert.Contains("EndlessBest: BEST " + last + "\n", shown);
             Assert.Contains("ScoreText: " + last + "\n", shown);
         }
+
+        // The end of the last level counts one more loop of every world, in a later loop as in the first.
+        [Fact]
+        public void EachEndOfTheLastLevelCountsOneMoreLoop()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("EndlessCompletedTimes", 1);
+            Play.Start(data);
+            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowEndless", "wait 1",
+                "click EndlessButton_CS.OnButtonClick", "wait 1", "click PanelStartController_CS.StartGame");
+            for (int level = 1; level <= Host.Prefabs.WORLDS * 6; level++)
+            {
+                Play.Run("click EndlessLevelController_CS.ChangeLevel"); // as the coins after each boss do
+                Play.Until(() => false, 5, Play.Shield);
+            }
+            Assert.Equal(2, MyPlayerPrefs_CS.GetInt("EndlessCompletedTimes"));
+        }
     }
 }
