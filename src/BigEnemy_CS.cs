@@ -248,6 +248,8 @@ public class BigEnemy_CS : Enemy_1_CS
 
 	private void ExitFromScene()
 	{
+		GameController_CS.Instance.OnDeath -= ExitFromScene;
+		InGameLevelController_CS.Instance.OnBossSpawned -= ExitFromScene;
 		_smokeParticles.Stop ();
 		_followPivot = false;
 		_pivot.DOKill ();
@@ -259,11 +261,14 @@ public class BigEnemy_CS : Enemy_1_CS
 	}
 
 	/// <summary>
-	/// Unsubscribes so that the events do not call back into a destroyed object.
+	/// Unsubscribes so that the events do not call back into a destroyed object, and takes the
+	/// pivot along when the mini-boss did not leave through ExitFromScene.
 	/// </summary>
 	private void OnDestroy()
 	{
 		GameController_CS.Instance.OnDeath -= ExitFromScene;
 		InGameLevelController_CS.Instance.OnBossSpawned -= ExitFromScene;
+		if (_pivot != null)
+			Destroy (_pivot.gameObject);
 	}
 }

@@ -40,6 +40,20 @@ namespace Game.Tests
             Assert.DoesNotContain("scoreText", shown); // the match's score stays with the level
         }
 
+        // The player under the mini-boss shoots it down before the boss comes: nothing of it is left.
+        [Fact]
+        public void AMiniBossShotDownLeavesNothingBehind()
+        {
+            StartLevel1();
+            Assert.True(Play.Until(() => Play.Find<BigEnemy_CS>() != null, 40, Play.Shield));
+            Transform player = Player_CS.Instance.transform;
+            Assert.True(Play.Until(() => Play.Find<BigEnemy_CS>() == null, 30, () => { Play.Steer(new Vector3(Play.Find<BigEnemy_CS>().transform.position.x, player.position.y)); Play.Shield(); }));
+            Play.Steer(player.position);
+            Assert.Null(Play.Find<BossController_CS>());
+            Play.Run("wait 0.1");
+            Assert.Null(GameObject.Find("BigEnemyPivot"));
+        }
+
         // After a continue, Back pauses (the hidden end panel no longer answers it) and Back again
         // resumes; at the next death Back on the end panel goes to the map.
         [Fact]
