@@ -57,7 +57,7 @@ public class BossRushRewardsBar_CS : FillBar_CS
         if (_bar.fillAmount == 1)
         {
             _glows[5].enabled = true;
-            _currentStep = 6;
+            _currentStep = 7;
         }
     }
 
@@ -132,8 +132,9 @@ public class BossRushRewardsBar_CS : FillBar_CS
 
         if (FillComplete)
         {
-            // The last step fires only once the fill is complete and exactly full.
-            if (_bar.fillAmount == 1)
+            // The last step fires here once the fill is complete and exactly full, unless the step
+            // check above already fired it.
+            if (_bar.fillAmount == 1 && _currentStep == 6)
             {
                 _glows[5].enabled = true;
                 GameController_CS.Instance.BossRushRewardReached(6);

@@ -64,6 +64,19 @@ namespace Game.Tests
             Assert.InRange(SavedHp, 70000, 130000);
         }
 
+        // After the defeat the rewards bar fills to the end and offers each reward once, the last one too.
+        [Fact]
+        public void ADefeatFillsTheRewardsBarAndOffersEachRewardOnce()
+        {
+            ToFight(SaveWithBossHp(m => 1));
+            var offered = new System.Collections.Generic.List<int>();
+            GameController_CS.Instance.OnBossRushRewardReached += offered.Add;
+            Assert.True(Play.Until(() => MyPlayerPrefs_CS.GetInt("RewardClaimed") == 6, 60, () => { if (Play.Alpha("ClaimPanel") == 1) Play.Run("wait 0.5", "click ClaimButton"); else Play.Shield(); }));
+            Play.Run("wait 2");
+            Assert.Equal(new[] { 4, 5, 6 }, offered.GetRange(offered.Count - 3, 3));
+            Assert.Single(offered, 6);
+        }
+
         [Fact]
         public void TheTutorialRunsBeforeTheFirstFightAndStartsItWhenDone()
         {
