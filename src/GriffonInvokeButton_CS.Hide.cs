@@ -1,4 +1,5 @@
 using DG.Tweening;
+using UnityEngine;
 
 public partial class GriffonInvokeButton_CS
 {
@@ -6,6 +7,8 @@ public partial class GriffonInvokeButton_CS
     {
         _isVisible = false;
         _canvasGroup.DOKill();
+        GetComponent<RectTransform>().DORewind();
+        GetComponent<RectTransform>().DOKill();
         _canvasGroup.DeactivateCanvas();
     }
 }

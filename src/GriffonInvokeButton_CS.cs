@@ -87,7 +87,10 @@ public partial class GriffonInvokeButton_CS : MonoBehaviour
         _canvasGroup.ActivateCanvas();
         _canvasGroup.alpha = 0;
         _canvasGroup.DOFade(1f, .5f);
-        // Infinite bob that no shown code kills, and hiding doesn't stop it.
+        // Infinite bob; the bob of an earlier show is sent back to its start and killed first, as
+        // hiding does.
+        GetComponent<RectTransform>().DORewind();
+        GetComponent<RectTransform>().DOKill();
         GetComponent<RectTransform>().DOAnchorPosY(330f, .8f).SetLoops(-1, LoopType.Yoyo);
     }
 

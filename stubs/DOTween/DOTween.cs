@@ -135,6 +135,7 @@ namespace DG.Tweening
             => Make(null, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b);
         public static Sequence Sequence() => new Sequence();
 
+        internal static int Rewind(object target) { int n = 0; foreach (var t in _tweens) if (t.active && ReferenceEquals(t.target, target)) { if (t.started) t.Apply(0); t.elapsed = 0; n++; } return n; }
         internal static int Kill(object target) { int n = 0; foreach (var t in _tweens) if (t.active && ReferenceEquals(t.target, target)) { t.active = false; n++; } return n; }
         public static bool IsTweening(object targetOrId) => _tweens.Any(t => t.active && ReferenceEquals(t.target, targetOrId));
     }

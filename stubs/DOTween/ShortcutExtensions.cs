@@ -19,6 +19,7 @@ namespace DG.Tweening
             => Float(target, () => get().a, a => { var c = get(); c.a = a; set(c); }, end, d);
 
         public static int DOKill(this Component target) => DOTween.Kill(target);
+        public static int DORewind(this Component target, bool includeDelay = true) => DOTween.Rewind(target);
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) => Vec3(t, () => t.position, v => t.position = v, endValue, duration);
         public static Tweener DOMoveX(this Transform t, float endValue, float duration)

@@ -30,7 +30,10 @@ namespace Game.Tests
             Play.Run("press Griffin", "wait 0.5");
             Assert.NotNull(GameObject.Find("GriffonSprite"));
             Assert.Equal(0, Play.Alpha("GriffonButton"));
+            RectTransform button = Play.Named<RectTransform>("GriffonButton");
+            Vector2 at = button.anchoredPosition;
             Play.Run("wait 3");
+            Assert.Equal(at, button.anchoredPosition); // the hidden button stays still
             Assert.Null(GameObject.Find("GriffonSprite"));
             Assert.InRange(charge.fillAmount, 0, .2f); // charging again from empty
             Assert.Equal(0, Play.Alpha("GriffonButton"));
