@@ -36,9 +36,9 @@ public class PowerupChest_CS : MonoBehaviour {
         _camera = Camera.main;
         AnimateWings();
 
-        // A point 1.2 viewport units out in a random direction starts the chest at or past the
-        // screen edge; y is then made non-negative so it never enters from below.
-        transform.position = _camera.ViewportToWorldPoint(Random.onUnitSphere * 1.2f);
+        // A point 1.2 viewport units out from the screen centre in a random direction starts the
+        // chest past the screen edge; y is then made non-negative so it never enters from below.
+        transform.position = _camera.ViewportToWorldPoint(new Vector3(.5f, .5f, 0) + (Vector3)Random.insideUnitCircle.normalized * 1.2f);
         var temp = transform.position;
         temp.y = Mathf.Abs(temp.y);
 
@@ -91,11 +91,11 @@ public class PowerupChest_CS : MonoBehaviour {
     private void MoveOnScreen(Vector3 position, int count)
     {
         // After five hops across the screen the pivot leaves along a random direction 1.3 viewport
-        // units out, and IsFlying turns false when it arrives.
+        // units out from the screen centre, and IsFlying turns false when it arrives.
         if (count > 4) 
         {
             var dir = Random.insideUnitCircle.normalized;
-            var fuckYou = _camera.ViewportToWorldPoint(new Vector3(dir.x, dir.y, 0) * 1.3f);
+            var fuckYou = _camera.ViewportToWorldPoint(new Vector3(.5f, .5f, 0) + new Vector3(dir.x, dir.y, 0) * 1.3f);
             fuckYou.z = 0;
             _pivot.transform.DOMove(fuckYou, 2.0f).OnComplete(() => _isFlying = false);
             return;
@@ -106,5 +106,10 @@ public class PowerupChest_CS : MonoBehaviour {
         // Each finished hop chains the next one with a random viewport target, raising count by
         // one.
         _pivot.transform.DOMove(pos, 2.0f).OnComplete(() => MoveOnScreen(new Vector3(Random.value, Random.value, 0), count + 1)).SetEase(Ease.Linear);
+    }
+
+    void OnDestroy()
+    {
+        Destroy(_pivot);
     }
 }

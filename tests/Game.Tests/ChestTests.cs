@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,24 @@ namespace Game.Tests
             string shown = Play.Run("show");
             Assert.Contains("scene Map\n", shown);
             Assert.Contains("ChestParts: 1/4\n", shown);
+        }
+
+        // Chests left alone hop about the screen, then fly off it.
+        [Fact]
+        public void ChestsLeftAloneFlyOffTheScreen()
+        {
+            Play.ToLevel(Play.Save(), 1);
+            Play.Run("click PanelStartController_CS.StartGame");
+            for (int i = 0; i < 60; i++)
+                Play.Run("click InGameLevelController_CS.ShootAChest");
+            PowerupChest_CS[] chests = Object.FindObjectsOfType<PowerupChest_CS>();
+            Assert.True(Play.Until(() => chests.All(c => c == null || !c.IsFlying), 20, Play.Shield));
+            Play.Until(() => false, 6, Play.Shield);
+            foreach (PowerupChest_CS chest in chests.Where(c => c != null))
+            {
+                Vector3 at = Camera.main.WorldToViewportPoint(chest.transform.position);
+                Assert.True(at.x < 0 || at.x > 1 || at.y < 0 || at.y > 1, "on screen at " + at);
+            }
         }
 
         // A whole chest on the map opens its popup and pays the level's chest, then a new one is
