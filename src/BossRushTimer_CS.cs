@@ -47,9 +47,9 @@ public class BossRushTimer_CS : MonoBehaviour
 		_timeElapsed.color = Color.white;
 		_timeElapsed.transform.localScale = Vector3.zero;
 
-		_timeElapsed.transform.DOScale (Vector3.one, 0.3f).OnComplete (() => {
-			// SetUpdate(true) keeps the label pulsing even when timeScale is 0; the loop runs
-			// until DOKill.
+		_timeElapsed.transform.DOScale (Vector3.one, 0.3f).SetUpdate(true).OnComplete (() => {
+			// SetUpdate(true) keeps the label growing and pulsing even when timeScale is 0; the
+			// loop runs until DOKill.
 			_timeElapsed.transform.DOScale (Vector3.one*1.2f, 0.3f).SetLoops (-1, LoopType.Yoyo).SetUpdate(true);
 		});
 	}

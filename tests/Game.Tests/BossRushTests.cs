@@ -77,6 +77,18 @@ namespace Game.Tests
             Assert.Single(offered, 6);
         }
 
+        // Time's up grows into view even when the player pauses as it comes.
+        [Fact]
+        public void TimesUpIsShownWhenThePlayerPausesAsItComes()
+        {
+            ToFight(SaveWithBossHp(m => m));
+            Transform label = Play.Find<BossRushTimer_CS>().transform.Find("TimeElapsed");
+            Assert.True(Play.Until(() => label.GetComponent<UnityEngine.UI.Text>().enabled, 80, Play.Shield));
+            Play.Run("click PauseButton", "wait 1");
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(label.localScale.x >= 1);
+        }
+
         [Fact]
         public void TheTutorialRunsBeforeTheFirstFightAndStartsItWhenDone()
         {
