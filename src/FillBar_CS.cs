@@ -23,9 +23,9 @@ public abstract class FillBar_CS : MonoBehaviour {
 	public virtual void SetFill(long value)
 	{
 		_fillComplete = false;
-		// Converts the value to a 0–1 fraction of the boss rush maximum HP; half of the maximum
-		// gives 0.5.
-		float fillValue = (float)value / GameController_CS.Instance.MaxBossRushHPLong;
+		// Converts the value to a 0–1 fraction of the bar's maximum; half of the maximum gives
+		// 0.5.
+		float fillValue = (float)value / MaxValue;
 
 
 		// The coroutine is started by name so it can be stopped by name, which lets a new target
@@ -39,7 +39,7 @@ public abstract class FillBar_CS : MonoBehaviour {
         StopAllCoroutines();
         _fillComplete = true;
 
-		float fillValue = (float)value / GameController_CS.Instance.MaxBossRushHPLong;
+		float fillValue = (float)value / MaxValue;
         _bar.fillAmount = fillValue;
     }
 

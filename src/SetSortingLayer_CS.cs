@@ -15,11 +15,11 @@ public class SetSortingLayer_CS : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 	
-		// Acts once per tick of the Inspector toggle, then resets it; sortingLayerName is not
-		// applied.
+		// Acts once per tick of the Inspector toggle, then resets it.
 		if (refresh) {
 
 			refresh = false;
+            this.GetComponent<Renderer>().sortingLayerName = sortingLayerName;
             this.GetComponent<Renderer>().sortingOrder = sortOrder;
 		}
 	}
