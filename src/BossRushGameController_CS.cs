@@ -94,6 +94,7 @@ public class BossRushGameController_CS : MonoBehaviour
 	}
 	void StartBoss()
 	{
+		_isBossActive = true;
 		// The boss is built once and reused; later rounds only restart its shooting and
 		// reinitialise it.
 		if (_boss != null) {

@@ -8,9 +8,9 @@ public class BulletsManager_CS : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        // Bullets start at 30% size and grow to full size in 0.2 s.
+        // Bullets start at 30% size and grow to full size in timeForScale seconds.
         this.transform.localScale = new Vector3(.3f, .3f, 1f);
-        transform.DOScale(new Vector3(1, 1, 1), .2f).SetEase(Ease.Linear);
+        transform.DOScale(new Vector3(1, 1, 1), timeForScale).SetEase(Ease.Linear);
         
 
     }

@@ -44,10 +44,11 @@ public class Coccarda_CS : MonoBehaviour
         _startPosition = transform.position;
         _startSize = transform.localScale;
 
-        // Only runs after a defeat event; the start position and size are still recorded on every
-        // call.
+        // Only runs once after each defeat event; the start position and size are still recorded
+        // on every call.
         if (_needShow)
         {  // Set canvas in front            
+            _needShow = false;
 
             // Overrides sorting and moves to the parent canvas so the badge draws over the rest,
             // with the particles just below it.

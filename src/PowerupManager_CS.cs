@@ -154,7 +154,7 @@ public class PowerupManager_CS : MonoBehaviour {
     public void SetVideoMagnetTime(int minutes) {
 
         // Without a server connection the expiry is stored as MinValue, so the reward is not
-        // granted but listeners are still notified.
+        // granted and the magnet stays off.
         if (ServerDate.Connected)
         {
             _magnetDateTime = ServerDate.TodayUTC.AddMinutes(minutes);
@@ -165,7 +165,8 @@ public class PowerupManager_CS : MonoBehaviour {
         }
 
         SetMagnetPlayerPref(_magnetDateTime);
-        SetMagnetEquipped();
+        if (ServerDate.Connected)
+            SetMagnetEquipped();
     }
 
     public void VideoMagnetTimeToSet() {
@@ -182,7 +183,8 @@ public class PowerupManager_CS : MonoBehaviour {
             _shieldDateTime = DateTime.MinValue;
         }
         SetShieldPlayerPref(_shieldDateTime);
-        SetShieldEquipped();
+        if (ServerDate.Connected)
+            SetShieldEquipped();
     }
 
     public void VideoShieldTimeToSet()

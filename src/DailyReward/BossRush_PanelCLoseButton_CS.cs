@@ -30,8 +30,8 @@ namespace DailyReward
             if (GameController_CS.Instance.BossDefeated)
             {
                 SetNotInteractable();
-                // Adds another subscription on every call, and none is ever removed here, so
-                // SetInteractable may then run several times.
+                // Removed first, so repeated calls keep a single subscription.
+                _coccarda.OnCoccardaShowed -= SetInteractable;
                 _coccarda.OnCoccardaShowed += SetInteractable;
             }
             else
@@ -56,6 +56,7 @@ namespace DailyReward
             _rewardBar.OnFill -= SetNotInteractable;
             _rewardBar.OnFillComplete -= CheckButton;
             GameController_CS.Instance.OnPlay -= SetNotInteractable;
+            _coccarda.OnCoccardaShowed -= SetInteractable;
         }
     }
 }
