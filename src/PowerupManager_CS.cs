@@ -193,7 +193,7 @@ public class PowerupManager_CS : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike magnet and shield, the griffin only does anything when connected; offline, the
+    /// As with magnet and shield, the griffin only does anything when connected; offline, its
     /// request stays flagged and OnConnection later grants 5 minutes.
     /// </summary>
     public void SetVideoGriffinTime(int minutes) {
