@@ -411,10 +411,10 @@ public class GameController_CS:MonoBehaviour {
     private void AddMana() {
 
         if (_mana < START_MANA+UnlockedExtraMana) {
-            SetMana(_mana+1);
             _nextManaTImestamp = serverDate.TodayUTC ;
             SetNextManaTimestamp(_nextManaTImestamp.AddMinutes(MinutesToNextMana));
             SetNextManaCountDown((int)(_nextManaTImestamp-serverDate.TodayUTC).TotalSeconds);
+            SetMana(_mana+1);
         } else {
             SetNextManaTimestamp(DateTime.MinValue);
             StopCoroutine("UpdateNextManaCountdown");

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine.UI;
 using Xunit;
 
@@ -32,6 +33,18 @@ namespace Game.Tests
             Assert.Equal(5, MyPlayerPrefs_CS.GetInt("Mana")); // 4 + 2, held at 5
             Assert.Equal("", Play.Seen("NextMana"));
             Assert.Equal("Add2ManaButton can't be clicked\n", Play.Run("click Add2ManaButton"));
+        }
+
+        // The mana that fills the last drop leaves no next mana pending (real time kept up with the game's).
+        [Fact]
+        public void TheManaThatFillsUpLeavesNoNextManaPending()
+        {
+            string data = Play.Save();
+            MyPlayerPrefs_CS.SetInt("Mana", 4);
+            MyPlayerPrefs_CS.SetString("NextMana", DateTime.UtcNow.AddSeconds(5).ToString());
+            Play.Start(data);
+            Assert.True(Play.Until(() => MyPlayerPrefs_CS.GetInt("Mana") == 5, 20, () => Thread.Sleep(60)));
+            Assert.Equal(DateTime.MinValue.ToString(), MyPlayerPrefs_CS.GetString("NextMana"));
         }
 
         // The last mana spent on a fight: back on the map FIGHT is greyed out and takes no click, and
