@@ -77,6 +77,10 @@ public class HeroesManager_CS : MonoBehaviour
             if (!heroesDictionary.ContainsKey(hero.id))
             {
                 heroesDictionary.Add(hero.id, hero);
+                // The 1.3 coin boost is applied to every hero on every load, before the maximum is
+                // taken.
+                hero.minCoins *= 1.3f;
+                hero.maxCoins *= 1.3f;
                 if(hero.maxPower > heroesMaxSkills.maxPower)
                 {
                     heroesMaxSkills.maxPower = hero.maxPower; 
@@ -169,10 +173,6 @@ public class HeroesManager_CS : MonoBehaviour
         {
             if (heroesDictionary.ContainsKey(heroesData.GetHeroes(i).Id))
             {
-                // The 1.3 coin boost is applied on every load that finds a save, not on first
-                // runs.
-                heroesDictionary[heroesData.GetHeroes(i).Id].minCoins *= 1.3f;
-                heroesDictionary[heroesData.GetHeroes(i).Id].maxCoins *= 1.3f;
                 heroesDictionary[heroesData.GetHeroes(i).Id].upgradeLevel = heroesData.GetHeroes(i).UpgradeLevel;
                 heroesDictionary[heroesData.GetHeroes(i).Id].unlocked = heroesData.GetHeroes(i).Unlocked;
             }

@@ -34,6 +34,7 @@ namespace Game.Tests
             Assert.Equal("RANGER", Play.Seen("HeroName"));
             Assert.Equal("UNLOCK", Play.Seen("HeroUpgradeText"));
             Assert.Equal("5000", Play.Seen("HeroPrice"));
+            Assert.Equal(64, CoinBar(), 2); // 1.6 of the best 2.5 coins, both boosted by 1.3
 
             Play.Run("click HeroUpgrades_CS.OnUpgradeButtonClick", "click HeroUpgrades_CS.OnSelectButtonClick",
                 "click HeroUpgrades_CS.OnUpgradeButtonClick", "wait 1");
@@ -45,6 +46,7 @@ namespace Game.Tests
             Assert.Equal("LV 2/50", Play.Seen("HeroLevel"));
             Assert.Equal("UPGRADE", Play.Seen("HeroUpgradeText"));
             Assert.Equal("300", Play.Seen("HeroPrice"));
+            Assert.Equal(64, CoinBar(), 2); // the same boost after a restart
             Assert.False(Play.Named<Button>("HeroSelectButton").interactable);
         }
 
@@ -76,6 +78,8 @@ namespace Game.Tests
             Assert.Equal("LV 2/10", Play.Seen("CompanionLevel"));
             Assert.Equal("200", Play.Seen("CompanionPrice"));
         }
+
+        static float CoinBar() => ((UnityEngine.RectTransform)Play.Named<Image>("HeroCoinBarBg").transform).sizeDelta.x;
 
         static Companion_CS Companion(int id) => GameController_CS.Instance.companionsManager.Companions[id];
     }
