@@ -79,7 +79,7 @@ public class PausePanel_CS : PopupPanel_CS
         DOTweenSequence.Append(_timer.transform.DOScale(Vector3.one * 1.3f, 0.15f))
         .Append(_timer.transform.DOScale(Vector3.one, 0.15f))
         .Append(_timer.transform.DOScale(Vector3.one, 0.7f))
-        .SetLoops(-1).SetUpdate(true);
+        .SetLoops(-1).SetUpdate(true).SetTarget(_timer.transform);
     }
 
     public void ToMap()
@@ -143,6 +143,8 @@ public class PausePanel_CS : PopupPanel_CS
             _countDown = false;
             _resumeTime = 3f;
             _timer.enabled = false;
+            // The endless pulse of the label stops with the countdown; Return starts a new one.
+            _timer.transform.DOKill();
             GameController_CS.Instance.SetPause(false);
             GUI_Manager_CS.Instance.UnblockScreen();
             if (_func != null)

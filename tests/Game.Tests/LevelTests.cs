@@ -100,6 +100,9 @@ namespace Game.Tests
             Assert.DoesNotContain("PauseTimer", Play.Run("show"));
             Assert.Equal(0, Play.Alpha("PausePanel"));
             Assert.True(Time.time > time);
+            Transform timer = GameObject.Find("PauseTimer").transform;
+            Vector3 scale = timer.localScale;
+            Assert.False(Play.Until(() => timer.localScale != scale, 1.5f)); // the count's pulse has stopped
         }
     }
 }
