@@ -28,7 +28,7 @@ public class LevelsController_CS : MonoBehaviour
 		{
 			// Chest sides alternate with the index; the left and right neighbours in SetNavigation
 			// use the same parity.
-			if(i%2==1)
+			if(i%2==0)
 				_chestMapList[i] = Instantiate(_leftChestMapPrefab);
 			else
 				_chestMapList[i] = Instantiate(_rightChestMapPrefab);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -37,5 +38,17 @@ namespace Game.Tests
             Assert.Equal("100", Play.Seen("CoinsText"));
             Assert.DoesNotContain("ChestParts: 4/4", Play.Run("show"));
         }
+
+        // Left and right from a level button reach the chest on that side: the first level's on its
+        // left, the second's on its right.
+        [Fact]
+        public void EachLevelButtonLeadsSidewaysToTheChestOnThatSide()
+        {
+            Play.Start(Play.Save());
+            Assert.StartsWith("ChestMapLeft", Chest(Play.Named<Button>("LevelButton1").navigation.selectOnLeft));
+            Assert.StartsWith("ChestMapRight", Chest(Play.Named<Button>("LevelButton2").navigation.selectOnRight));
+        }
+
+        static string Chest(Component button) => button.GetComponentInParent<ChestMap_CS>().name;
     }
 }
