@@ -410,7 +410,9 @@ public partial class StartMenuManager_CS : MonoBehaviour
             else if (_playerRewired.GetButtonDown("Back"))
             {
                 //Panel principal
-                if (ShowingMap || !_panels[_currentPanel].subNavigation)
+                // A panel outside _panels (negative index) has no footer button, so Back from it goes
+                // to the map.
+                if (ShowingMap || _currentPanel < 0 || !_panels[_currentPanel].subNavigation)
                 {
                     SFXManagerVeltenor_CS.Instance.ButtonClick();
                     // Back from the map button leaves to the splash menu. Anywhere else on the map
@@ -422,7 +424,7 @@ public partial class StartMenuManager_CS : MonoBehaviour
                         SFXManagerVeltenor_CS.Instance.FakeButtonClick();
                         _mapButton.GetComponent<Button>().Select();
                     }
-                    else if (_panels[_currentPanel].Button.gameObject.Equals(EventSystem.current.currentSelectedGameObject))
+                    else if (_currentPanel < 0 || _panels[_currentPanel].Button.gameObject.Equals(EventSystem.current.currentSelectedGameObject))
                     {
                         SFXManagerVeltenor_CS.Instance.FakeButtonClick();
                         _mapButton.GetComponent<Button>().Select();
@@ -440,8 +442,9 @@ public partial class StartMenuManager_CS : MonoBehaviour
     public void SwapOnRight(bool highlight)
     {
         // The modulo wraps past the last slot into slot 0, the null map entry, so swapping right
-        // from the end returns to the map.
-        if (_panels[(_currentPanel + 1) % _panels.Length] == null)
+        // from the end returns to the map. A panel outside _panels (negative index) swaps as the
+        // map does.
+        if (_panels[(Mathf.Max(_currentPanel, _mapIndex) + 1) % _panels.Length] == null)
         {
             EventSystem.current.SetSelectedGameObject(null);
             _mapButton.GetComponent<Button>().Select();
@@ -449,7 +452,7 @@ public partial class StartMenuManager_CS : MonoBehaviour
         }
         else
         {
-            Button b = FindeNextInteractableButton(_panels[(_currentPanel + 1) % _panels.Length].Button);
+            Button b = FindeNextInteractableButton(_panels[(Mathf.Max(_currentPanel, _mapIndex) + 1) % _panels.Length].Button);
             if (b != null)
             {
                 var parameters = new object[] { b, highlight };
@@ -480,7 +483,7 @@ public partial class StartMenuManager_CS : MonoBehaviour
     {
         // Adding _panels.Length keeps the operand non-negative, so slot 0 wraps to the last slot.
         // For example, (6 + 0 - 1) % 6 = 5.
-        if (_panels[(_panels.Length + _currentPanel - 1) % _panels.Length] == null)
+        if (_panels[(_panels.Length + Mathf.Max(_currentPanel, _mapIndex) - 1) % _panels.Length] == null)
         {
             Debug.Log("Swap");
             EventSystem.current.SetSelectedGameObject(null);
@@ -489,7 +492,7 @@ public partial class StartMenuManager_CS : MonoBehaviour
         }
         else
         {
-            Button b = FindePrevInteractableButton(_panels[(_panels.Length + _currentPanel - 1) % _panels.Length].Button);
+            Button b = FindePrevInteractableButton(_panels[(_panels.Length + Mathf.Max(_currentPanel, _mapIndex) - 1) % _panels.Length].Button);
             if (b != null)
             {
                 var parameters = new object[] { b, highlight };

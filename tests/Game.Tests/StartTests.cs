@@ -30,5 +30,20 @@ namespace Game.Tests
             Play.Run("click ExitButton");
             Assert.True(Application.isQuitting);
         }
+
+        // The chest slots panel lies outside the footer: swapping from it goes as from the map, and
+        // Back goes to the map.
+        [Fact]
+        public void FromTheChestPanelSwapsGoAsFromTheMapAndBackGoesToTheMap()
+        {
+            Play.Start(Play.Save());
+            Play.Run("click PlayButton", "wait 1");
+            foreach (var (press, panel) in new[] { ("SwapMenuRight", 1), ("SwapMenuLeft", 5), ("Back", 0) })
+            {
+                Play.Run("click StartMenuManager_CS.ShowChestPanel", "wait 1", "press " + press, "wait 1");
+                Assert.Equal(panel, StartMenuManager_CS.Instance.CurrentPanel);
+            }
+            Assert.True(StartMenuManager_CS.Instance.ShowingMap);
+        }
     }
 }
