@@ -285,9 +285,6 @@ public class PanelEndController_CS : MonoBehaviour
 
         content.transform.DOScale(_startSize, 0.25f).SetUpdate(true).OnComplete(delegate { GoogleAds_CS.Instance.ShowInterstitial(); });
 
-
-        GoogleAds_CS.Instance.ShowInterstitial();
-
         CheckVideo(UnityAds_CS.Instance.isReady());
     }
 
