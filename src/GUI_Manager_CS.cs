@@ -300,13 +300,14 @@ public class GUI_Manager_CS : MonoBehaviour
 		_heroes.Close();
 		_companions.Close();
 
+		// A panel opened meanwhile drops the pending clear of a close.
+		StopCoroutine("WaitAllPanelClosed");
 		if (!anUpgradeOpened)
 		{
 			_blackImage.DOKill();
 			// The image is disabled after fading so the transparent overlay stops catching
 			// raycasts.
 			_blackImage.DOFade(0f, 0.3f).OnComplete(() => { _blackImage.enabled = false; });
-			StopCoroutine("WaitAllPanelClosed");
 			StartCoroutine("WaitAllPanelClosed");
 		}
 	}
