@@ -13,8 +13,8 @@ public class BestScore_CS : MonoBehaviour {
     }
 
     /// <summary>
-    /// Subscribes in OnEnable but unsubscribes only in OnDestroy, so turning the object off and on
-    /// again adds the handlers twice.
+    /// Subscribes in OnEnable and unsubscribes in OnDisable, so turning the object off and on again
+    /// keeps one set of handlers.
     /// </summary>
     void OnEnable() {
         GameController_CS.Instance.OnScoreUpdate += UpdateBestScore;
@@ -44,7 +44,7 @@ public class BestScore_CS : MonoBehaviour {
         }
     }
 
-    void OnDestroy() {
+    void OnDisable() {
         GameController_CS.Instance.OnScoreUpdate -= UpdateBestScore;
         GameController_CS.Instance.OnDeath -= SetBestScore;
         GameController_CS.Instance.OnRestart -= SetBestScore;

@@ -181,6 +181,8 @@ public class CompanionsUpgrades_CS : MonoBehaviour {
     // A higher index slides the cards leftwards and a lower index slides them rightwards.
     SwapDescription(id, id > lastCompanion);
     SetPriceAndButtons();
+    // Only the newest walk runs, so a single button is left lit.
+    StopAllCoroutines();
     StartCoroutine(MoveSelector(lastCompanion, id));
     if(OnChangeCompanion != null) {
       OnChangeCompanion(id);

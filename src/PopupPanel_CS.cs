@@ -84,7 +84,6 @@ public class PopupPanel_CS : MonoBehaviour, IPanel_CS
         {
             return;
         }
-        _isMoving = true;
 		if (IsAutoOpen == true)
 		{
             // Only one auto-open panel is shown, and while a start menu exists only on the map.
@@ -98,6 +97,7 @@ public class PopupPanel_CS : MonoBehaviour, IPanel_CS
             }
             GUI_Manager_CS.Instance.SetShowingPanel();
         }
+        _isMoving = true;
         GUI_Manager_CS.Instance.AddToOpenedPopups(this);
         _canvasGroup.ActivateCanvas();
         SFXManagerVeltenor_CS.Instance.PopupOpen();

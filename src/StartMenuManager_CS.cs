@@ -318,7 +318,7 @@ public partial class StartMenuManager_CS : MonoBehaviour
         MapController_CS mapController = GetComponentInChildren<MapController_CS>();
 
         if (mapController.lastButtonLevelSelected == null && IsOnFocus && _currentPanel == _mapIndex)
-            mapController.SelectLastLevel(false);
+            mapController.SelectLastLevel(fast);
         else
             mapController.lastButtonLevelSelected = null;
     }
