@@ -104,20 +104,23 @@ public class GetServerDate_CS : MonoBehaviour {
 
     void OnFinishCheckConnetion()
     {
+        // The queues are emptied first, so callbacks that a callback queues wait for the next check.
+        OnConnected[] connectedDelegates = _onConnectedDelegates.ToArray();
+        OnNotConnected[] notConnectedDelegates = _onNotConnectedDelegates.ToArray();
+        _onConnectedDelegates.Clear();
+        _onNotConnectedDelegates.Clear();
         if (_connected)
         {
-            foreach (var del in _onConnectedDelegates)
+            foreach (var del in connectedDelegates)
                 if (del != null)
                     del();
         }
         else
         {
-            foreach (var del in _onNotConnectedDelegates)
+            foreach (var del in notConnectedDelegates)
                 if (del != null)
                     del();
         }
-        _onConnectedDelegates.Clear();
-        _onNotConnectedDelegates.Clear();
     }
 
     /// <summary>
@@ -151,8 +154,9 @@ public class GetServerDate_CS : MonoBehaviour {
             }
             yield return null;
         }
+        www.Dispose();
 
-        if (tx != string.Empty) // CONNECTED
+        if (int.TryParse(tx, out _)) // CONNECTED
         {
             _connected = true;
             DateRetrieved(tx);
@@ -191,19 +195,20 @@ public class GetServerDate_CS : MonoBehaviour {
     }
 
     /// <summary>
-    /// Retries every 5 real seconds, so it keeps going while timeScale is 0, until a non-empty
-    /// reply arrives. There is no limit on attempts.
+    /// Retries every 5 real seconds, so it keeps going while timeScale is 0, until a reply of whole
+    /// seconds arrives. There is no limit on attempts.
     /// </summary>
     private IEnumerator TryGetConnectionSilently()
     {
         string text = string.Empty;
-        while (text == string.Empty)
+        while (!int.TryParse(text, out _))
         {
             WWW www = new WWW(_serverAddress + "/product/generic/timestamp.php");
             yield return www;
-            if (www.text == string.Empty)
+            if (!int.TryParse(www.text, out _))
                 yield return new WaitForSecondsRealtime(5f);
             text = www.text;
+            www.Dispose();
         }
         _connected = true;
         DateRetrieved(text);
@@ -214,8 +219,7 @@ public class GetServerDate_CS : MonoBehaviour {
     void DateRetrieved(string serverTimestamp)
     {
         DateTime UnixStartTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-        // The reply must be whole Unix seconds that fit in an int; anything else throws
-        // FormatException or OverflowException here.
+        // The reply is whole Unix seconds that fit in an int; the callers pass no other reply.
         _serverDate = UnixStartTime.AddSeconds(int.Parse(serverTimestamp));
 
         _serverDate = _serverDate.AddDays(debugDays).AddHours(debugHours).AddMinutes(debugMinutes);

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task _task;
@@ -33,5 +33,7 @@ namespace UnityEngine
         public string text => isDone ? System.Text.Encoding.UTF8.GetString(_bytes) : "";
         public override bool keepWaiting => !isDone;
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+        // The reply is a managed task: nothing to abort or release.
+        public void Dispose() { }
     }
 }

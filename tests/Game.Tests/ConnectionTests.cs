@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +27,31 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             DateTime today = DateTime.Parse(Play.Seen("TodayText"));
             Assert.InRange((today - DateTime.UtcNow).TotalHours, 23.99, 24.01);
+        }
+
+        // Job 17: a server that answers an error page, not whole seconds, when the player comes back:
+        // "NO CONNECTION", and the game runs again.
+        [Fact]
+        public void AnErrorPageFromTheServerIsNoConnection()
+        {
+            string server = Play.Server(online: false);
+            var listener = new HttpListener();
+            listener.Prefixes.Add(server + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                byte[] page = Encoding.UTF8.GetBytes("<html>503 Service Unavailable</html>");
+                try { for (;;) { HttpListenerContext c = listener.GetContext(); c.Response.StatusCode = 503; c.Response.OutputStream.Write(page); c.Response.Close(); } }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Host.Boot.Start(Play.Save(), server);
+                Play.Run("wait 1", "leave", "return", "wait 1");
+                Assert.Equal("NO CONNECTION", Play.Seen("ConnectingText"));
+                Assert.Equal(1f, Time.timeScale);
+            }
+            finally { listener.Close(); }
         }
 
         // Job 18: screens logged by the game (its start, a companion bought) reach the time server
