@@ -101,8 +101,9 @@ namespace DailyReward {
                             _mountsItems[item.month].Add(item.day, item);
 					} else {
                         // Big prizes are keyed by week of the current year, so one dated in
-                        // another year still maps onto this year's calendar.
-                        int week = new DateTime(today.Year, item.month, item.day).GetWeekOfYear();
+                        // another year still maps onto this year's calendar; February 29 falls on
+                        // the 28th outside leap years.
+                        int week = new DateTime(today.Year, item.month, Math.Min(item.day, DateTime.DaysInMonth(today.Year, item.month))).GetWeekOfYear();
                         if(!_bigRewards.ContainsKey(week))
 						    _bigRewards.Add(week, item);
 					}
@@ -171,9 +172,8 @@ namespace DailyReward {
 					if(_bigPriceOpenTime - Today < TimeSpan.Zero)
 						_needTakeBigPrize = true;
 
-				// Compares only day of year, so a claim made in an earlier year with a higher day
-				// number suppresses today's reward.
-				if(Today.DayOfYear > _lastDailyRewardTaken.DayOfYear)
+				// Today's reward is due once today is a later date than the last claim, in any year.
+				if(Today.Date > _lastDailyRewardTaken.Date)
 					_needTakeReward = true;
                 
                 if(_needTakeReward || _needTakeBigPrize)
@@ -236,7 +236,7 @@ namespace DailyReward {
 			_needTakeReward = false;
 			MyPlayerPrefs_CS.SetInt("TakenReward"+date.MyDayofWeek(), (int) DailyRewardTaken.Taken);
 
-            if(date.DayOfYear > _lastDailyRewardTaken.DayOfYear) {
+            if(date.Date > _lastDailyRewardTaken.Date) {
 			    _lastDailyRewardTaken = date;
                 MyPlayerPrefs_CS.SetString("LastDailyReward", date.ToString());
             }
