@@ -303,10 +303,11 @@ public class FB_RequestsPanel_CS : MainPanel_CS {
 			}
 			else if (isPastLast)
 			{
-				// Relative move: each later row moves up by one margin (50 units) over 0.3 s.
+				// Relative move: each later row moves up by one margin (50 units) over 0.3 s; the height
+				// is set from the rows left, as CheckIfShowBoxes sets it.
 				row.transform.DOLocalMoveY (topMargin, 0.3f).SetRelative ().OnComplete (() => 
 					{					
-						_askKeyContent.sizeDelta = new Vector2(_askKeyContent.sizeDelta.x, _askKeyContent.sizeDelta.y - topMargin);
+						_askKeyContent.sizeDelta = new Vector2(_askKeyContent.sizeDelta.x, topMargin + _askedGiftRows.Count * topMargin);
 					});			
 			}	
 		}
@@ -398,6 +399,13 @@ public class FB_RequestsPanel_CS : MainPanel_CS {
 	}
 	private void OnDestroy()
 	{
+		// Handlers are removed only once Init has run: the panel removed in Awake has none.
+		if (_isInitialized)
+		{
+			_startMenu.OnShowMap -= ShowButton;
+			GameController_CS.Instance.serverDate.OnCheckConnection -= OnConnection;
+			FacebookController_CS.Instance.OnGiftSent -= OnGiftSent;
+		}
 	}
 	#endregion
 }
