@@ -24,9 +24,9 @@ public class SteamLeaderboardTemplate_CS : MonoBehaviour
         if (texture != null)
         {
             _image.overrideSprite = Sprite.Create(texture, _image.sprite.rect, Vector2.one / 2f);
-            // The rows turn the picture by 180 degrees when a texture is set; a row with no
-            // texture keeps its own orientation.
-            _image.transform.Rotate(0, 0, 180);
+            // The rows set the picture upside down (180 degrees) when a texture is set, the same on
+            // each call; a row with no texture keeps its own orientation.
+            _image.transform.localEulerAngles = new Vector3(0, 0, 180);
        }
     }
 }

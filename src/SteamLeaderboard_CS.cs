@@ -138,14 +138,14 @@ public class SteamLeaderboard_CS : MonoBehaviour
     private void OnGetTotalScoreRank(LeaderboardScoresDownloaded_t pCall,bool b)
     {
         LeaderboardEntry_t pLeaderboard = new LeaderboardEntry_t();
-        // One entry means the user has a score; no entry falls through to the plain top-of-board
-        // list.
-        if (pCall.m_cEntryCount == 1)
+        // One entry means the user has a score; no entry, or a failed download, falls through to
+        // the plain top-of-board list of the handle already known.
+        if (!b && pCall.m_cEntryCount == 1)
         {
             SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out pLeaderboard, null, 0);
             // Example: rank 7 shows ranks 1 to 20, while rank 150 shows ranks 145 to 154 (5 above,
             // 4 below).
-            if (pLeaderboard.m_nGlobalRank < ENTRIES)
+            if (pLeaderboard.m_nGlobalRank <= ENTRIES)
             {
                 DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnTotalScoresDownloadedCallResult, 1, ENTRIES);
             }
@@ -156,7 +156,7 @@ public class SteamLeaderboard_CS : MonoBehaviour
         }
         else
         {
-            DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnTotalScoresDownloadedCallResult, 1, ENTRIES);
+            DownloadEntriesFromTO(_totalLeaderboard.Value, OnTotalScoresDownloadedCallResult, 1, ENTRIES);
         }
     }
 
@@ -169,10 +169,10 @@ public class SteamLeaderboard_CS : MonoBehaviour
     private void OnGetEndlessScoreRank(LeaderboardScoresDownloaded_t pCall, bool b)
     {
         LeaderboardEntry_t pLeaderboard = new LeaderboardEntry_t();
-        if (pCall.m_cEntryCount == 1)
+        if (!b && pCall.m_cEntryCount == 1)
         {
             SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out pLeaderboard, null, 0);
-            if (pLeaderboard.m_nGlobalRank < ENTRIES)
+            if (pLeaderboard.m_nGlobalRank <= ENTRIES)
             {
                 DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnEndlessScoresDownloadedCallResult, 1, ENTRIES);
             }
@@ -184,7 +184,7 @@ public class SteamLeaderboard_CS : MonoBehaviour
         }
         else
         {
-            DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnEndlessScoresDownloadedCallResult, 1, ENTRIES);
+            DownloadEntriesFromTO(_endlessLeaderboard.Value, OnEndlessScoresDownloadedCallResult, 1, ENTRIES);
         }
     }
 
@@ -221,8 +221,9 @@ public class SteamLeaderboard_CS : MonoBehaviour
             // does not know yet.
             SteamFriends.RequestUserInformation(row.m_steamIDUser, false);
             dictionary.Add(row.m_steamIDUser, newRow);
-            // Asking for the large avatar here only starts it loading; the result is discarded.
-            GetSteamImageAsTexture2D(SteamFriends.GetLargeFriendAvatar(row.m_steamIDUser));
+            // Asking for the large avatar here only starts it loading; the texture made from it is
+            // not kept.
+            Destroy(GetSteamImageAsTexture2D(SteamFriends.GetLargeFriendAvatar(row.m_steamIDUser)));
 
         }
 
@@ -300,6 +301,11 @@ public class SteamLeaderboard_CS : MonoBehaviour
     {
         Social_CS.Instance.OnEndlessScoreFound -= OnEndlessFound;
         Social_CS.Instance.OnTotalScoreFound -= OnTotalFound;
+        // Downloads still pending must not call back into this destroyed panel.
+        OnTotalScoresDownloadedCallResult?.Dispose();
+        OnGetTotalScoreRankCallResult?.Dispose();
+        OnEndlessScoresDownloadedCallResult?.Dispose();
+        OnGetEndlessScoreRankCallResult?.Dispose();
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ namespace Steamworks
             SteamStandIn.Wait(this);
         }
         internal override void Deliver(object result) { _handle = default; _func?.Invoke((T)result, false); }
+        public void Dispose() { _handle = default; }
     }
 
     // The in-memory Steam: leaderboards, results waiting for the next frame, stats and achievements.
