@@ -11,9 +11,7 @@ namespace Game.Tests
         {
             string data = Play.Save();
             MyPlayerPrefs_CS.SetInt("EndlessBest", 20);
-            Play.Start(data);
-            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowEndless", "wait 1",
-                "click EndlessButton_CS.OnButtonClick", "wait 1");
+            ToEndless(data);
             Assert.Contains("scene Endless\n", Play.Run("show"));
             Assert.Contains("BestText: 20\n", Play.Run("show"));
 
@@ -37,15 +35,22 @@ namespace Game.Tests
         {
             string data = Play.Save();
             MyPlayerPrefs_CS.SetInt("EndlessCompletedTimes", 1);
-            Play.Start(data);
-            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowEndless", "wait 1",
-                "click EndlessButton_CS.OnButtonClick", "wait 1", "click PanelStartController_CS.StartGame");
+            ToEndless(data);
+            Play.Run("click PanelStartController_CS.StartGame");
             for (int level = 1; level <= Host.Prefabs.WORLDS * 6; level++)
             {
                 Play.Run("click EndlessLevelController_CS.ChangeLevel"); // as the coins after each boss do
                 Play.Until(() => false, 5, Play.Shield);
             }
             Assert.Equal(2, MyPlayerPrefs_CS.GetInt("EndlessCompletedTimes"));
+        }
+
+        // Boots on that save and opens the endless start panel from the map, as the endless button does.
+        static void ToEndless(string data)
+        {
+            Play.Start(data);
+            Play.Run("click SplashMenu_CS.OnPlayButtonClick", "click StartMenuManager_CS.ShowEndless", "wait 1",
+                "click EndlessButton_CS.OnButtonClick", "wait 1");
         }
     }
 }
