@@ -213,7 +213,7 @@ public class BigEnemy_CS : Enemy_1_CS
 			
 			powerupShooted = true;
 			if (!GameController_CS.instance.IsBulletsMax ()) {
-				Powerup_CS pi = (Powerup_CS)Instantiate (_bulletUp, transform.position, Quaternion.identity);
+				Powerup_CS pi = Instantiate (_bulletUp, transform.position, Quaternion.identity);
 				pi.gameObject.SetActive (true);
 			}
 			foreach (Powerup_CS pu in _powerups) {
@@ -221,24 +221,24 @@ public class BigEnemy_CS : Enemy_1_CS
 					if (InAppManager_CS.Instance.PurchasedManager.IsMagnetBought)
 						continue;
 
-					Powerup_CS pi = (Powerup_CS)Instantiate (pu, transform.position, Quaternion.identity);
+					Powerup_CS pi = Instantiate (pu, transform.position, Quaternion.identity);
 					pi.gameObject.SetActive (true);
 					break;
 				} else if (pu.type == PowerupTypes.PowerUpBullet) {
 					if (GameController_CS.Instance.IsBulletsMax ())
 						continue;
 
-					Powerup_CS pi = (Powerup_CS)Instantiate (pu, transform.position, Quaternion.identity);
+					Powerup_CS pi = Instantiate (pu, transform.position, Quaternion.identity);
 					pi.gameObject.SetActive (true);
 					break;
 				} else if (pu.type == PowerupTypes.BulletDouble) {
-					Powerup_CS pi = (Powerup_CS)Instantiate (pu, transform.position, Quaternion.identity);
+					Powerup_CS pi = Instantiate (pu, transform.position, Quaternion.identity);
 					pi.gameObject.SetActive (true);
 					break;
 				} else if (pu.type == PowerupTypes.Shield) {
 					if (player.IsShieldActive)
 						continue;
-					Powerup_CS pi = (Powerup_CS)Instantiate (pu, transform.position, Quaternion.identity);
+					Powerup_CS pi = Instantiate (pu, transform.position, Quaternion.identity);
 					pi.gameObject.SetActive (true);
 					break;
 				}

@@ -72,7 +72,7 @@ public class Bomb_CS : MonoBehaviour {
 
     public void Explode() {
         if (explosion != null) {
-            GameObject instantiatedExplosion = (GameObject)Instantiate(explosion, transform.position, explosion.transform.rotation);
+            GameObject instantiatedExplosion = Instantiate(explosion, transform.position, explosion.transform.rotation);
             // The explosion prefab must have BombExplosion_CS when the bomb is safe.
             if (_isSafe) {
                 instantiatedExplosion.GetComponent<BombExplosion_CS>().MakeSafe();

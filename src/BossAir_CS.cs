@@ -25,7 +25,7 @@ public class BossAir_CS : MonoBehaviour {
     }
 
     void ActivateThunder() {
-        GameObject areaThunder = (GameObject)Instantiate(thunders[_thunderCounter]);
+        GameObject areaThunder = Instantiate(thunders[_thunderCounter]);
 
         areaThunder.SetActive(true);
 

@@ -85,7 +85,7 @@ public class BossAttack0_CS : BossAttack_CS
 
 	private void ShotABullet(Vector3 pos)
 	{
-		GameObject bulletGO = (GameObject)Instantiate (_bulletPrefab.gameObject, pos, Quaternion.identity);
+		GameObject bulletGO = Instantiate (_bulletPrefab.gameObject, pos, Quaternion.identity);
 		bulletGO.transform.SetParent (_bulletsContainer);
 		bulletGO.SetActive (true);
 	    SFXManagerVeltenor_CS.Instance.EnemyHit();

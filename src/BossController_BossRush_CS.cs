@@ -41,7 +41,7 @@ public class BossController_BossRush_CS : BossController_CS {
                 death = true;
 
                 if (explosion != null) {
-                    GameObject instantiatedExplosion = (GameObject)Instantiate(explosion, transform.position, explosion.transform.rotation);
+                    GameObject instantiatedExplosion = Instantiate(explosion, transform.position, explosion.transform.rotation);
                     instantiatedExplosion.SetActive(true);
                 }
 

@@ -237,7 +237,7 @@ public class InGameLevelController_CS : MonoBehaviour {
 		// A 9% chance per 0.45 s tick.
 		if (Player != null && UnityEngine.Random.Range(0f, 100f) < probability) {
             // Picks one of two meteors for the current six-level set, at index 2*i or 2*i+1.
-            Meteor_CS newMeteor = Instantiate(Meteors[UnityEngine.Random.Range(_meteorLevelIndex*2, _meteorLevelIndex*2 + 2)], transform) as Meteor_CS;
+            Meteor_CS newMeteor = Instantiate(Meteors[UnityEngine.Random.Range(_meteorLevelIndex*2, _meteorLevelIndex*2 + 2)], transform);
             newMeteor.transform.position = new Vector3(Player.transform.position.x, mainCamera.transform.position.y + mainCamera.orthographicSize - .1f, newMeteor.transform.position.z);
             newMeteor.gameObject.SetActive (true);
         }

@@ -60,7 +60,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_1 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_1, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_1, transform);
 			bulletInstance.transform.localPosition = bullet_1_Pos;
             // A damage of zero or less keeps the damage already set on the prefab, so only
             // positive values override it.
@@ -75,7 +75,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_2 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_2, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_2, transform);
 			bulletInstance.transform.localPosition = bullet_2_Pos;
             if(bullet_2_damage > 0) {
                 bulletInstance.damage = bullet_2_damage;
@@ -86,7 +86,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_3 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_3, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_3, transform);
 			bulletInstance.transform.localPosition = bullet_3_Pos;
             if(bullet_3_damage > 0) {
                 bulletInstance.damage = bullet_3_damage;
@@ -97,7 +97,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_4 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_4, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_4, transform);
 			bulletInstance.transform.localPosition = bullet_4_Pos;
             if(bullet_4_damage > 0) {
                  bulletInstance.damage = bullet_4_damage;
@@ -108,7 +108,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_5 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_5, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_5, transform);
 			bulletInstance.transform.localPosition = bullet_5_Pos;
             if(bullet_5_damage > 0) {
                 bulletInstance.damage = bullet_5_damage;
@@ -120,7 +120,7 @@ public class PlayerBullets_CS : MonoBehaviour {
 
 		if(bullet_6 != null)
 		{
-			PlayerBullet_CS bulletInstance = (PlayerBullet_CS)Instantiate(bullet_6, transform);
+			PlayerBullet_CS bulletInstance = Instantiate(bullet_6, transform);
 			bulletInstance.transform.localPosition = bullet_6_Pos;
             if(bullet_6_damage > 0) {
                 bulletInstance.damage = bullet_6_damage;

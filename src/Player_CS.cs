@@ -574,7 +574,7 @@ public class Player_CS : MonoBehaviour
 
     private void ShotABullet(GameObject aBulletRec, Vector2 position)
     {
-        GameObject bullet = Instantiate(aBulletRec, position, transform.rotation) as GameObject;
+        GameObject bullet = Instantiate(aBulletRec, position, transform.rotation);
         bullet.gameObject.SetActive(true);
     }
 

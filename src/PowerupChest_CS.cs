@@ -65,7 +65,7 @@ public class PowerupChest_CS : MonoBehaviour {
     void OnTriggerEnter2D(Collider2D other) {
 		if(other.gameObject.layer == LayerMask.NameToLayer("Player")) {
             ChestTaken();
-            GameObject explosionInstance = Instantiate(explosion, transform.position, explosion.transform.rotation) as GameObject;
+            GameObject explosionInstance = Instantiate(explosion, transform.position, explosion.transform.rotation);
             explosionInstance.SetActive(true);
 
             SFXManagerVeltenor_CS.Instance.PowerUp();

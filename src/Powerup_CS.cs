@@ -40,7 +40,7 @@ public class Powerup_CS : MonoBehaviour {
         }
         else if(other.gameObject.layer == LayerMask.NameToLayer("Player")) {
 
-            GameObject explosionInstance = Instantiate(explosion, transform.position, explosion.transform.rotation) as GameObject;
+            GameObject explosionInstance = Instantiate(explosion, transform.position, explosion.transform.rotation);
             explosionInstance.SetActive(true);
 
             SFXManagerVeltenor_CS.Instance.PowerUp();
