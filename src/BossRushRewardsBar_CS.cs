@@ -113,8 +113,7 @@ public class BossRushRewardsBar_CS : FillBar_CS
     /// </summary>
     float GetFillValue(int s)
     {
-        float ret = 0;
-        ret = _stepRange * (float)s;
+        float ret = _stepRange * s;
         // Changes the field in place, so call this only once for each GetFillAmount.
         percentage -= _steps[s];
         return ret + ((percentage / (_steps[s + 1] - _steps[s])) * _stepRange);

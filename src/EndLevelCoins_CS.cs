@@ -75,8 +75,7 @@ public class EndLevelCoins_CS : MonoBehaviour
             // In boss rush mode there are 12 empty spawns: fireworks without coins.
             for (int i = 0; i < 12; i++)
             {
-                GameObject parent = null;
-                parent = Instantiate(spawnTemplate);
+                GameObject parent = Instantiate(spawnTemplate);
                 parent.transform.SetParent(transform);
                 parent.transform.localPosition = Vector3.zero;
                 spawns.Enqueue(parent);
