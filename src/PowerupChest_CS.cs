@@ -95,9 +95,9 @@ public class PowerupChest_CS : MonoBehaviour {
         if (count > 4) 
         {
             var dir = Random.insideUnitCircle.normalized;
-            var fuckYou = _camera.ViewportToWorldPoint(new Vector3(.5f, .5f, 0) + new Vector3(dir.x, dir.y, 0) * 1.3f);
-            fuckYou.z = 0;
-            _pivot.transform.DOMove(fuckYou, 2.0f).OnComplete(() => _isFlying = false);
+            var exitPosition = _camera.ViewportToWorldPoint(new Vector3(.5f, .5f, 0) + new Vector3(dir.x, dir.y, 0) * 1.3f);
+            exitPosition.z = 0;
+            _pivot.transform.DOMove(exitPosition, 2.0f).OnComplete(() => _isFlying = false);
             return;
         }
 
