@@ -251,7 +251,7 @@ public class PowerupManager_CS : MonoBehaviour {
             // griffin twice.
             if(MyPlayerPrefs_CS.GetInt(GRIFFIN_TO_SET) == 1) {
                 MyPlayerPrefs_CS.SetInt(GRIFFIN_TO_SET, 0);
-                SetVideoGriffinTime(5);
+                SetVideoGriffinTime(PowerUpDuration);
             }         
         }
     }
