@@ -39,7 +39,7 @@ public class Add2ManaButton_CS : MonoBehaviour
 
     void CheckButton(bool ready)
     {
-        if (ready && GameController_CS.Instance.Mana < 5 + GameController_CS.Instance.UnlockedExtraMana)
+        if (ready && GameController_CS.Instance.Mana < GameController_CS.START_MANA + GameController_CS.Instance.UnlockedExtraMana)
             _button.interactable = true;
         else
             _button.interactable = false;

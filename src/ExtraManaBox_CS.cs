@@ -44,7 +44,7 @@ public class ExtraManaBox_CS : MonoBehaviour
     {        
         _filledExtraManas = 0;
         // Mana above 5 fills extra slots, e.g. Mana 7 fills two icons; 5 or less fills none.
-        for(int m=0; m<GameController_CS.Instance.Mana - 5; m++)
+        for(int m=0; m<GameController_CS.Instance.Mana - GameController_CS.START_MANA; m++)
         {
             _manaIcons[m].SetFillFast();
             _filledExtraManas++;

@@ -82,7 +82,7 @@ public class GameController_CS:MonoBehaviour {
     #region Properties
     private int MinutesToNextMana {
         get {
-            return MINUTES_TO_NEXT_MANA - Mathf.FloorToInt(UnlockedExtraMana*.25f * 20);
+            return MINUTES_TO_NEXT_MANA - Mathf.FloorToInt(UnlockedExtraMana*.25f * MINUTES_TO_NEXT_MANA);
         }
     }
 
