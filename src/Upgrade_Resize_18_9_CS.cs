@@ -32,6 +32,6 @@ public class Upgrade_Resize_18_9_CS : MonoBehaviour
     }
     private void IphoneX()
     {
-        _bluPanel.offsetMax -= Vector2.up * 30;
+        _bluPanel.offsetMax -= Vector2.up * GUI_Manager_CS.IPHONEX_HEAD;
     }
 }
