@@ -48,8 +48,6 @@ public class PausePanel_CS : PopupPanel_CS
 
         _map.gameObject.AddEventTrigger(OnMapSelection, OnMapDeselection);
         _resume.gameObject.AddEventTrigger(OnResumeSelection, OnResumeDeselection);
-        // This trigger goes on the glow component's object, unlike the other two, which go on the
-        // button objects.
         _optionsGlow.gameObject.AddEventTrigger(OnOptionsSelection, OnOptionsDeselection);
     }
 
