@@ -72,9 +72,7 @@ public class PausePanel_CS : PopupPanel_CS
         _timer.enabled = true;
         // Input stays blocked during the countdown; Update unblocks it at the end.
         GUI_Manager_CS.Instance.BlockScreen();
-        Sequence DOTweenSequence;
-        DOTweenSequence = DOTween.Sequence();
-        DOTweenSequence.Append(_timer.transform.DOScale(Vector3.one * 1.3f, 0.15f))
+        DOTween.Sequence().Append(_timer.transform.DOScale(Vector3.one * 1.3f, 0.15f))
         .Append(_timer.transform.DOScale(Vector3.one, 0.15f))
         .Append(_timer.transform.DOScale(Vector3.one, 0.7f))
         .SetLoops(-1).SetUpdate(true).SetTarget(_timer.transform);
