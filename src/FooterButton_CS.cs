@@ -19,7 +19,7 @@ public class FooterButton_CS : MonoBehaviour
 	private bool _initialized = false;
 	private Button _button;
 	private bool _selected;
-	private Sprite _tmp;
+	private Sprite _glowSprite;
 
 	public GlowMaterialScriplatble_CS _materialAsset;
 	private SpriteGlow.SpriteImageGlow _glow;
@@ -129,7 +129,7 @@ public class FooterButton_CS : MonoBehaviour
         SFXManagerVeltenor_CS.Instance.ButtonSelectionImmediate();
 		// The glow sprite is saved here and put back by OnDeselect, so each select needs a
 		// matching deselect.
-		_tmp = _glowImage.sprite;
+		_glowSprite = _glowImage.sprite;
 		_glowImage.sprite = _normalImage.sprite;
 		if (_button.IsInteractable ()) 
 		{
@@ -149,7 +149,7 @@ public class FooterButton_CS : MonoBehaviour
 
 	public void OnDeselect()
 	{
-		_glowImage.sprite = _tmp;
+		_glowImage.sprite = _glowSprite;
         
         _glow.enabled = false;
     }
