@@ -124,10 +124,10 @@ public class GUI_Manager_CS : MonoBehaviour
 		
 		// A StandaloneInputModule under this object is removed at startup, so that module never
 		// drives this EventSystem.
-		var currentEventSys = GetComponentInChildren<StandaloneInputModule>();
+		var inputModule = GetComponentInChildren<StandaloneInputModule>();
 		
-		if(currentEventSys != null)
-			Destroy(currentEventSys.gameObject);
+		if(inputModule != null)
+			Destroy(inputModule.gameObject);
 		
 		_eventSystem = GetComponentInChildren<EventSystem>();
 		
