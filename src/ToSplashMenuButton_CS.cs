@@ -21,7 +21,6 @@ public class ToSplashMenuButton_CS : MonoBehaviour,IMoveHandler,ISelectHandler
 
     public void OnSelection()
     {
-        var buttonNavigation = _button.navigation;
         GetComponent<SpriteGlow.SpriteImageGlow>().enabled = true;
     }
 
