@@ -37,7 +37,7 @@ public class FacebookRefillManaButton_CS : MonoBehaviour
         if (!ServerDate.Connected) _button.interactable = false;
         else
         {
-            if (GameController_CS.Instance.Mana < 5 + GameController_CS.Instance.UnlockedExtraMana)
+            if (GameController_CS.Instance.Mana < GameController_CS.START_MANA + GameController_CS.Instance.UnlockedExtraMana)
                 _button.interactable = true;
             else _button.interactable = false;
         }
@@ -46,7 +46,7 @@ public class FacebookRefillManaButton_CS : MonoBehaviour
     public void OnButtonClicked()
     {
         // Does nothing when mana is already full.
-        if (GameController_CS.Instance.Mana == 5 + GameController_CS.Instance.UnlockedExtraMana) return;
+        if (GameController_CS.Instance.Mana == GameController_CS.START_MANA + GameController_CS.Instance.UnlockedExtraMana) return;
 
         if (ServerDate.Connected)
         {
