@@ -63,8 +63,7 @@ public class GetServerDate_CS : MonoBehaviour {
         debugHours = MyPlayerPrefs_CS.GetInt("DebugHours");
         debugMinutes = MyPlayerPrefs_CS.GetInt("DebugMinutes");
 
-        CultureInfo uS = new CultureInfo("en-US");
-        _calendar = uS.Calendar;
+        _calendar = new CultureInfo("en-US").Calendar;
     }
 
     public void CheckConnection()
