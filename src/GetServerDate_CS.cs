@@ -126,10 +126,10 @@ public class GetServerDate_CS : MonoBehaviour {
     /// Blocks play with the connecting screen and timeScale 0 for up to CHECK_FOR_SECONDS of real
     /// time while the timestamp request runs.
     /// </summary>
-    private IEnumerator CheckConnectionRoutine(object[] obj)
+    private IEnumerator CheckConnectionRoutine(object[] funcs)
     {
-        OnConnected connectedFunc = (OnConnected)obj[0];
-        OnNotConnected notConnectedFunc = (OnNotConnected)obj[1];
+        OnConnected connectedFunc = (OnConnected)funcs[0];
+        OnNotConnected notConnectedFunc = (OnNotConnected)funcs[1];
 
         _isCheckingConnection = true;
         GUI_Manager_CS.Instance.ShowConnectingScreen(false);
