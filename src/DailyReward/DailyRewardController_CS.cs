@@ -111,8 +111,7 @@ namespace DailyReward {
 
 				// Steps back to the first day of the week, e.g. a MyDayofWeek of 3 moves today
 				// back three days.
-				int dayOfWeek = -today.MyDayofWeek();
-				DateTime startOfWeek = today.AddDays(dayOfWeek);
+				DateTime startOfWeek = today.AddDays(-today.MyDayofWeek());
 
                 _noRewards = false;
                 _weekRewards = new DR_Week();
