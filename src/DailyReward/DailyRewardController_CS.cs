@@ -22,7 +22,7 @@ namespace DailyReward {
 		/// Indexed by month number, so slot 0 is unused and months 1 to 12 map straight to their
 		/// index; each dictionary is keyed by day of month.
 		/// </summary>
-		private Dictionary<int, DR_Item>[] _mountsItems = new Dictionary<int, DR_Item>[13];
+		private Dictionary<int, DR_Item>[] _monthsItems = new Dictionary<int, DR_Item>[13];
 		private Dictionary<int, DR_Item> _bigRewards = new Dictionary<int, DR_Item>();
 
 		private bool _needTakeReward = false;
@@ -97,8 +97,8 @@ namespace DailyReward {
 					if(item.bigPrize == false) {
                         // The first entry for a given month and day wins; later duplicates are
                         // ignored.
-                        if(!_mountsItems[item.month].ContainsKey(item.day))
-                            _mountsItems[item.month].Add(item.day, item);
+                        if(!_monthsItems[item.month].ContainsKey(item.day))
+                            _monthsItems[item.month].Add(item.day, item);
 					} else {
                         // Big prizes are keyed by week of the current year, so one dated in
                         // another year still maps onto this year's calendar; February 29 falls on
@@ -119,8 +119,8 @@ namespace DailyReward {
 				_weekRewards.weekOfYear = Today.GetWeekOfYear();
 
 				for(int i=0; i<7; i++) { //aggiunte le ricompense giornaliere al sitema
-					if(_mountsItems[Calendar.GetMonth(startOfWeek)].ContainsKey(Calendar.GetDayOfMonth(startOfWeek)))
-						_weekRewards.days[i] = _mountsItems[Calendar.GetMonth(startOfWeek)][Calendar.GetDayOfMonth(startOfWeek)];
+					if(_monthsItems[Calendar.GetMonth(startOfWeek)].ContainsKey(Calendar.GetDayOfMonth(startOfWeek)))
+						_weekRewards.days[i] = _monthsItems[Calendar.GetMonth(startOfWeek)][Calendar.GetDayOfMonth(startOfWeek)];
                     else {
                         // A single missing day hides the whole panel instead of showing a partial
                         // week.
@@ -243,7 +243,7 @@ namespace DailyReward {
 			this._unlockedKeys++;			
 			MyPlayerPrefs_CS.SetInt("UnlockedKeys", _unlockedKeys);
 			// Throws if the date has no entry; callers pass days of the week built above.
-			DR_Item item = _mountsItems[date.Month][date.Day];
+			DR_Item item = _monthsItems[date.Month][date.Day];
 			ClaimReward(item);
 
 			_drGuiController.PlayGetDailyRewardAnimation(item, () => {
