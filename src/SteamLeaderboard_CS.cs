@@ -137,15 +137,15 @@ public class SteamLeaderboard_CS : MonoBehaviour
 
     private void OnGetTotalScoreRank(LeaderboardScoresDownloaded_t pCall,bool b)
     {
-        LeaderboardEntry_t pLeaderboard = new LeaderboardEntry_t();
+        LeaderboardEntry_t userEntry = new LeaderboardEntry_t();
         // One entry means the user has a score; no entry, or a failed download, falls through to
         // the plain top-of-board list of the handle already known.
         if (!b && pCall.m_cEntryCount == 1)
         {
-            SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out pLeaderboard, null, 0);
+            SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out userEntry, null, 0);
             // Example: rank 7 shows ranks 1 to 20, while rank 150 shows ranks 145 to 154 (5 above,
             // 4 below).
-            if (pLeaderboard.m_nGlobalRank <= ENTRIES)
+            if (userEntry.m_nGlobalRank <= ENTRIES)
             {
                 DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnTotalScoresDownloadedCallResult, 1, ENTRIES);
             }
@@ -168,11 +168,11 @@ public class SteamLeaderboard_CS : MonoBehaviour
 
     private void OnGetEndlessScoreRank(LeaderboardScoresDownloaded_t pCall, bool b)
     {
-        LeaderboardEntry_t pLeaderboard = new LeaderboardEntry_t();
+        LeaderboardEntry_t userEntry = new LeaderboardEntry_t();
         if (!b && pCall.m_cEntryCount == 1)
         {
-            SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out pLeaderboard, null, 0);
-            if (pLeaderboard.m_nGlobalRank <= ENTRIES)
+            SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out userEntry, null, 0);
+            if (userEntry.m_nGlobalRank <= ENTRIES)
             {
                 DownloadEntriesFromTO(pCall.m_hSteamLeaderboard, OnEndlessScoresDownloadedCallResult, 1, ENTRIES);
             }
