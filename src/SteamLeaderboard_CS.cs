@@ -135,12 +135,12 @@ public class SteamLeaderboard_CS : MonoBehaviour
         OnGetTotalScoreRankCallResult.Set(handle);
     }
 
-    private void OnGetTotalScoreRank(LeaderboardScoresDownloaded_t pCall,bool b)
+    private void OnGetTotalScoreRank(LeaderboardScoresDownloaded_t pCall,bool bIOFailure)
     {
         LeaderboardEntry_t userEntry = new LeaderboardEntry_t();
         // One entry means the user has a score; no entry, or a failed download, falls through to
         // the plain top-of-board list of the handle already known.
-        if (!b && pCall.m_cEntryCount == 1)
+        if (!bIOFailure && pCall.m_cEntryCount == 1)
         {
             SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out userEntry, null, 0);
             // Example: rank 7 shows ranks 1 to 20, while rank 150 shows ranks 145 to 154 (5 above,
@@ -166,10 +166,10 @@ public class SteamLeaderboard_CS : MonoBehaviour
         OnGetEndlessScoreRankCallResult.Set(handle);
     }
 
-    private void OnGetEndlessScoreRank(LeaderboardScoresDownloaded_t pCall, bool b)
+    private void OnGetEndlessScoreRank(LeaderboardScoresDownloaded_t pCall, bool bIOFailure)
     {
         LeaderboardEntry_t userEntry = new LeaderboardEntry_t();
-        if (!b && pCall.m_cEntryCount == 1)
+        if (!bIOFailure && pCall.m_cEntryCount == 1)
         {
             SteamUserStats.GetDownloadedLeaderboardEntry(pCall.m_hSteamLeaderboardEntries, 0, out userEntry, null, 0);
             if (userEntry.m_nGlobalRank <= ENTRIES)
